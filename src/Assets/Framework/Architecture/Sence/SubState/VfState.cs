@@ -1,0 +1,7 @@
+using QFramework;
+
+public class VfState:CustomState
+{
+    public IAction enterAct;
+    public IAction exitAct;
+}

@@ -1,0 +1,157 @@
+using HighlightPlus;
+using QFramework;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace QFramework
+{
+    /// <summary>
+    /// 高亮闪烁Action(会自动给右键菜单)
+    /// </summary>
+    internal class HighLightFlashAction : IAction
+    {
+        private static readonly SimpleObjectPool<HighLightFlashAction> mPool =
+                new SimpleObjectPool<HighLightFlashAction>(() => new HighLightFlashAction(), null, 10);
+        private HighLightFlashAction()
+        {
+
+        }
+        public System.Action OnFinished { get; set; }
+
+        private string path;
+        private Color color = Color.green;
+        private bool isHigh = true;
+        private string deviceName = string.Empty;
+        private string isIndependent;
+        private string count;
+        private string time;
+        private string finishedEvent;
+        private string visibility;
+
+        public static HighLightFlashAction Allocate(
+            string path,
+            Dictionary<string, string> datas,
+            Action OnFinished = null)
+        {
+            HighLightFlashAction action = mPool.Allocate();
+            action.ActionID = ActionKit.ID_GENERATOR++;
+            action.Deinited = false;
+            action.Reset();
+            action.path = path;
+            if (datas.ContainsKey("color"))
+            {
+                action.color = Utility.ToColor(datas["color"]);
+            }
+
+            if (datas.ContainsKey("isHigh"))
+            {
+                bool.TryParse(datas["isHigh"], out action.isHigh);
+            }
+
+            action.deviceName = datas.ContainsKey("deviceName") ? datas["deviceName"] : string.Empty;
+            action.isIndependent = datas.ContainsKey("isIndependent") ? datas["isIndependent"] : string.Empty;
+            action.count = datas.ContainsKey("count") ? datas["count"] : string.Empty;
+            action.time = datas.ContainsKey("time") ? datas["time"] : string.Empty;
+            action.finishedEvent = datas.ContainsKey("finishedEvent") ? datas["finishedEvent"] : string.Empty;
+            action.visibility = datas.ContainsKey("visibility") ? datas["visibility"] : string.Empty;
+            action.OnFinished = OnFinished;
+            return action;
+        }
+
+
+        public ulong ActionID { get; set; }
+
+        public ActionStatus Status { get; set; }
+
+        public void OnStart()
+        {
+            GameObject go = null;
+            if (!string.IsNullOrEmpty(deviceName))
+            {
+                go = DeviceController.Instance.GetDeviceObj(deviceName);
+            }
+            else
+            {
+                go = Utility.FindObj(path);
+            }
+            if (go != null)
+            {
+                HighLightFlashItem hli = go.GetOrAddComponent<HighLightFlashItem>();
+                if (isHigh)
+                {
+                    HighlightEffect highlightEffect = go.GetOrAddComponent<HighlightEffect>();
+                    highlightEffect.outlineColor = color;
+                    highlightEffect.highlighted = isHigh;
+
+                    Visibility visible = Visibility.Normal;
+                    Enum.TryParse<Visibility>(visibility, out visible);
+                    highlightEffect.outlineVisibility = visible;
+                    go.GetOrAddComponent<HighLightOnStepChanged>();
+                    if (!string.IsNullOrEmpty(isIndependent))
+                    {
+                        switch (isIndependent)
+                        {
+                            case "true":
+                                highlightEffect.outlineIndependent = true;
+                                break;
+
+                            case "false":
+                                highlightEffect.outlineIndependent = false;
+                                break;
+                        }
+                    }
+                    float _time = 1;
+                    int _count = -1;
+                    float.TryParse(time, out _time);
+                    int.TryParse(count, out _count);
+                    hli.Init(_time,_count,finishedEvent);
+                }
+                else
+                {
+                    HighlightEffect highLight = go.GetComponent<HighlightEffect>();
+                    if (highLight)
+                    {
+                        highLight.highlighted = isHigh;
+                    }
+
+                    
+                    if (hli)
+                    {
+                        hli.Stop();
+                    }
+                }
+            }
+        }
+        public void OnExecute(float dt)
+        {
+            this.Finish();
+            OnFinished?.Invoke();
+        }
+        public void OnFinish()
+        {
+
+        }
+
+        public void Reset()
+        {
+            Status = ActionStatus.NotStart;
+            Paused = false;
+        }
+
+        public bool Paused { get; set; }
+
+        public void Deinit()
+        {
+            if (Deinited)
+            {
+                return;
+            }
+            OnFinished = null;
+            Deinited = true;
+            mPool.Recycle(this);
+        }
+
+        public bool Deinited { get; set; }
+    }
+}
