@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using XMLTool.Body3D;
+using static XMLTool.Body3D;
 using DG.Tweening;
 using System.Linq;
 

@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using GCSeries.Core.Input;
 using XMLTool;
-using Tip = XMLTool.Tip;
 
 
 public class DeviceItem : MonoBehaviour

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using XMLTool;
+using Action = System.Action;
 
 namespace QFramework
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using XMLTool;
+using Action = System.Action;
 
 namespace QFramework
 {

@@ -7,6 +7,7 @@ using TMPro;
 
 
 using UnityEngine.Events;
+using XMLTool;
 
 namespace QFramework.Example
 {

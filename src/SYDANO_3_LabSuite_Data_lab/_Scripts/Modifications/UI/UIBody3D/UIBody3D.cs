@@ -5,7 +5,7 @@ using QFramework;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using XMLTool.Body3D;
+using static XMLTool.Body3D;
 using Button = UnityEngine.UI.Button;
 using Toggle = UnityEngine.UI.Toggle;
 

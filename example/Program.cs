@@ -1,0 +1,136 @@
+// The host's part: plays Unity's role for the app in a console. It builds the first scene (the start
+// object and the persistent cameras), runs frames, and reads commands from stdin or a script file.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using GCSeries.Core.Input;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+static class Program
+{
+    const float Frame = 1f / 30f;
+
+    static int Main(string[] args)
+    {
+        var root = new DirectoryInfo(Directory.GetCurrentDirectory());
+        while (root != null && !File.Exists(Path.Combine(root.FullName, "Data", "App.xml"))) root = root.Parent;
+        if (root == null) { Console.Error.WriteLine("Data/App.xml not found above the current folder"); return 1; }
+        Application.dataPath = Path.Combine(root.FullName, "Assets");
+        Application.persistentDataPath = Path.Combine(root.FullName, "example", "bin", "prefs");
+
+        var cam = new GameObject("Main Camera", typeof(Camera), typeof(FreeCameraController)) { tag = "MainCamera" };
+        new GameObject("Show3DCamera", typeof(Camera), typeof(Show3DCamera));
+        new GameObject("DrawCamera", typeof(Camera), typeof(DrawController), typeof(ScreenShotPainter));
+        new GameObject("AppStart", typeof(AppStart));
+        PlayerLoop.Run(0.5f, Frame);
+
+        var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+        string line;
+        while (!Application.isQuitting && (line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            try { if (!Run(line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries))) break; }
+            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+            PlayerLoop.Run(0.2f, Frame);
+        }
+        return 0;
+    }
+
+    static bool Run(string[] c)
+    {
+        float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        switch (c[0])
+        {
+            case "new":
+                var made = Create(c[1]);
+                foreach (var comp in c.Skip(2).SelectMany(s => s.Split(' '))) made.AddComponent(View.FindType(comp));
+                break;
+            case "set":
+                var parts = c[2].Split(' ', 2);
+                var dot = parts[0].IndexOf('.');
+                View.SetMember(Find(c[1]).GetComponent(View.FindType(parts[0][..dot])), parts[0][(dot + 1)..], parts[1], Find(c[1]));
+                break;
+            case "click": EventSystem.current.Click(Find(c[1])); break;
+            case "input":
+                var field = Find(c[1]);
+                EventSystem.current.Click(field);
+                field.GetComponent<TMP_InputField>().text = c.Length > 2 ? c[2] : "";
+                EventSystem.current.SetSelectedGameObject(null);
+                break;
+            case "slide": Find(c[1]).GetComponent<Slider>().value = F(c[2]); break;
+            case "touch": SendMouseEvents.Click(Find(c[1])); break;
+            case "hold":
+                SendMouseEvents.Press(Find(c[1]));
+                PlayerLoop.Run(F(c[2]), Frame);
+                SendMouseEvents.Release();
+                break;
+            case "hover": ZMouse.HoverMouse(c.Length > 1 ? Find(c[1]) : null); break;
+            case "key":
+                var key = Enum.Parse<KeyCode>(c[1]);
+                Input.SetKey(key, true);
+                PlayerLoop.Tick(Frame);
+                Input.SetKey(key, false);
+                break;
+            case "mouse": // mouse move x y | mouse down|up button | mouse drag dx dy
+                var m = c[2].Split(' ');
+                if (c[1] == "move") Input.mousePosition = new Vector3(F(m[0]), F(m[1]));
+                else if (c[1] == "drag") { Input.SetAxis("Mouse X", F(m[0])); Input.SetAxis("Mouse Y", F(m[1])); }
+                else Input.SetMouseButton(int.Parse(m[0]), c[1] == "down");
+                break;
+            case "wait": PlayerLoop.Run(F(c[1]), Frame); break;
+            case "show":
+                foreach (var go in c.Length > 1 ? new[] { Find(c[1]) } : GameObject.AllRoots())
+                    Print(go.transform, 0);
+                break;
+            case "quit": return false;
+            default: Console.WriteLine("unknown command " + c[0]); break;
+        }
+        return true;
+    }
+
+    /// <summary>An object by hierarchy path, from a root ("Lab/Table") or below any root ("UIModuleSelect/Content").</summary>
+    static GameObject Find(string path)
+    {
+        foreach (var r in GameObject.AllRoots())
+        {
+            var t = r.name == path.Split('/')[0] ? (path.Contains('/') ? r.transform.Find(path[(path.IndexOf('/') + 1)..]) : r.transform) : r.transform.Find(path);
+            if (t != null) return t.gameObject;
+        }
+        throw new ArgumentException("no object " + path);
+    }
+
+    static GameObject Create(string path)
+    {
+        Transform parent = null;
+        foreach (var part in path.Split('/'))
+        {
+            var next = parent == null ? GameObject.AllRoots().FirstOrDefault(g => g.name == part)?.transform : parent.Find(part);
+            if (next == null)
+            {
+                next = new GameObject(part).transform;
+                next.SetParent(parent, false);
+            }
+            parent = next;
+        }
+        return parent.gameObject;
+    }
+
+    static void Print(Transform t, int depth)
+    {
+        if (!t.gameObject.activeSelf) return;
+        var info = "";
+        if (t.GetComponent<TMP_InputField>() is TMP_InputField f) info += $" [input: {f.text}]";
+        else if (t.GetComponent<TMP_Text>() is TMP_Text txt && !string.IsNullOrEmpty(txt.text)) info += $" \"{txt.text.Replace("\n", "\\n")}\"";
+        if (t.GetComponent<Toggle>() is Toggle tg) info += tg.isOn ? " [x]" : " [ ]";
+        if (t.GetComponent<Slider>() is Slider s) info += $" [{s.value:0.##}]";
+        if (t.GetComponent<Button>() is Button b && !b.interactable) info += " (disabled)";
+        Console.WriteLine(new string(' ', depth * 2) + t.name + info);
+        foreach (Transform child in t) Print(child, depth + 1);
+    }
+}
