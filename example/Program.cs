@@ -12,22 +12,12 @@ using UnityEngine.UI;
 
 static class Program
 {
-    const float Frame = 1f / 30f;
-
     static int Main(string[] args)
     {
         var root = new DirectoryInfo(Directory.GetCurrentDirectory());
         while (root != null && !File.Exists(Path.Combine(root.FullName, "Data", "App.xml"))) root = root.Parent;
         if (root == null) { Console.Error.WriteLine("Data/App.xml not found above the current folder"); return 1; }
-        Application.dataPath = Path.Combine(root.FullName, "Assets");
-        Application.persistentDataPath = Path.Combine(root.FullName, "example", "bin", "prefs");
-
-        var cam = new GameObject("Main Camera", typeof(Camera), typeof(FreeCameraController)) { tag = "MainCamera" };
-        new GameObject("Show3DCamera", typeof(Camera), typeof(Show3DCamera));
-        new GameObject("DrawCamera", typeof(Camera), typeof(DrawController), typeof(ScreenShotPainter));
-        new GameObject("AppStart", typeof(AppStart));
-        PlayerLoop.Run(0.5f, Frame);
-
+        Host.Boot(root.FullName);
         var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
         string line;
         while (!Application.isQuitting && (line = input.ReadLine()) != null)
@@ -35,11 +25,36 @@ static class Program
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
-            try { if (!Run(line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries))) break; }
+            try { if (!Host.Do(line)) break; }
             catch (Exception e) { Console.WriteLine("error: " + e.Message); }
-            PlayerLoop.Run(0.2f, Frame);
         }
         return 0;
+    }
+}
+
+/// <summary>Unity's role: the first scene and the commands a person (or a test) gives.</summary>
+public static class Host
+{
+    const float Frame = 1f / 30f;
+
+    /// <summary>Points the app at the project folder (Data/ lives there), builds the first scene and runs its first frames.</summary>
+    public static void Boot(string projectRoot)
+    {
+        Application.dataPath = Path.Combine(projectRoot, "Assets");
+        Application.persistentDataPath = Path.Combine(projectRoot, "example", "bin", "prefs");
+        new GameObject("Main Camera", typeof(Camera), typeof(FreeCameraController)) { tag = "MainCamera" };
+        new GameObject("Show3DCamera", typeof(Camera), typeof(Show3DCamera));
+        new GameObject("DrawCamera", typeof(Camera), typeof(DrawController), typeof(ScreenShotPainter));
+        new GameObject("AppStart", typeof(AppStart));
+        PlayerLoop.Run(0.5f, Frame);
+    }
+
+    /// <summary>Runs one command line, then a few frames; false on quit.</summary>
+    public static bool Do(string line)
+    {
+        var go = Run(line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
+        PlayerLoop.Run(0.2f, Frame);
+        return go;
     }
 
     static bool Run(string[] c)
@@ -95,7 +110,7 @@ static class Program
     }
 
     /// <summary>An object by hierarchy path, from a root ("Lab/Table") or below any root ("UIModuleSelect/Content").</summary>
-    static GameObject Find(string path)
+    public static GameObject Find(string path)
     {
         foreach (var r in GameObject.AllRoots())
         {
