@@ -44,7 +44,13 @@ public static class Host
         Application.persistentDataPath = Path.Combine(projectRoot, "example", "bin", "prefs");
         new GameObject("Main Camera", typeof(Camera), typeof(FreeCameraController)) { tag = "MainCamera" };
         new GameObject("Show3DCamera", typeof(Camera), typeof(Show3DCamera));
-        new GameObject("DrawCamera", typeof(Camera), typeof(DrawController), typeof(ScreenShotPainter));
+        var draw = new GameObject("DrawCamera", typeof(Camera));
+        draw.SetActive(false); // DrawController's line template (an inspector value) is set before it wakes
+        var line = new GameObject("Line", typeof(LineRenderer));
+        line.transform.SetParent(draw.transform, false);
+        draw.AddComponent<DrawController>().lineRenderer = line.GetComponent<LineRenderer>();
+        draw.AddComponent<ScreenShotPainter>();
+        draw.SetActive(true);
         new GameObject("AppStart", typeof(AppStart));
         PlayerLoop.Run(0.5f, Frame);
     }
@@ -103,6 +109,13 @@ public static class Host
                 foreach (var go in c.Length > 1 ? new[] { Find(c[1]) } : GameObject.AllRoots())
                     Print(go.transform, 0);
                 break;
+            case "platform": Application.platform = Enum.Parse<RuntimePlatform>(c[1]); break; // e.g. WebGLPlayer
+            case "onload": // onload <command>: runs it as the next scene loads, before the module starts (the scene's own objects)
+                var later = string.Join(" ", c.Skip(1)).Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> once = null;
+                once = (_, _) => { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= once; Run(later); };
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += once;
+                break;
             case "quit": return false;
             default: Console.WriteLine("unknown command " + c[0]); break;
         }
@@ -112,12 +125,24 @@ public static class Host
     /// <summary>An object by hierarchy path, from a root ("Lab/Table") or below any root ("UIModuleSelect/Content").</summary>
     public static GameObject Find(string path)
     {
+        var parts = path.Split('/');
         foreach (var r in GameObject.AllRoots())
         {
-            var t = r.name == path.Split('/')[0] ? (path.Contains('/') ? r.transform.Find(path[(path.IndexOf('/') + 1)..]) : r.transform) : r.transform.Find(path);
+            var t = r.name == parts[0] ? Walk(r.transform, parts.Skip(1)) : Walk(r.transform, parts);
             if (t != null) return t.gameObject;
         }
         throw new ArgumentException("no object " + path);
+    }
+
+    /// <summary>Follows a path by child names; a name no child has picks the child whose Label reads it (list items).</summary>
+    static Transform Walk(Transform t, System.Collections.Generic.IEnumerable<string> parts)
+    {
+        foreach (var part in parts)
+        {
+            t = t.Find(part) ?? t.Cast<Transform>().FirstOrDefault(c => c.Find("Label")?.GetComponent<TMP_Text>()?.text == part);
+            if (t == null) return null;
+        }
+        return t;
     }
 
     static GameObject Create(string path)

@@ -28,6 +28,7 @@ namespace QFramework
         public AudioClip AudioClip { get; internal set; }
         public bool Loop { get; internal set; }
         public float Volume { get; set; } = 1f;
+        public AudioPlayer SetVolume(float volume) { Volume = volume; return this; }
         /// <summary>Seconds played in the current pass.</summary>
         public float Time { get; internal set; }
         public bool IsPlaying { get; internal set; }

@@ -21,7 +21,7 @@ namespace UnityEngine.Playables
         readonly int version;
         internal Playable(PlayableDirector owner, int version) { this.owner = owner; this.version = version; }
         public static Playable Null => default;
-        public bool IsValid() => owner != null && owner.GraphVersion == version;
+        public bool IsValid() => owner != null && version != 0 && owner.GraphVersion == version;
         public void SetSpeed(double value) { if (IsValid()) owner.GraphSpeed = value; }
         public double GetSpeed() => IsValid() ? owner.GraphSpeed : 0;
         public double GetTime() => IsValid() ? owner.time : 0;
@@ -35,7 +35,7 @@ namespace UnityEngine.Playables
         readonly PlayableDirector owner;
         readonly int version;
         internal PlayableGraph(PlayableDirector owner, int version) { this.owner = owner; this.version = version; }
-        public bool IsValid() => owner != null && owner.GraphVersion == version;
+        public bool IsValid() => owner != null && version != 0 && owner.GraphVersion == version;
         public bool IsPlaying() => IsValid() && owner.state == PlayState.Playing;
         public int GetRootPlayableCount() => IsValid() ? 1 : 0;
         public Playable GetRootPlayable(int index) => IsValid() && index == 0 ? new Playable(owner, version) : Playable.Null;

@@ -154,15 +154,7 @@ public static class ActionHelper
                     var move = act as XMLTool.MoveOrAction;
                     var to = move != null ? move.to : Vector3.zero;
                     var time = move != null ? move.time : 0;
-                    switch (act.Type)
-                    {
-                        case "Move":
-                            return MoveAction.Allocate(value, to, time);
-                        case "Rotate":
-                            return RotateAction.Allocate(value, to, time);
-                        default:
-                            return ScaleAction.Allocate(value, to, time);
-                    }
+                    return MoveAction.Allocate(act.Type, value, to, time);
                 }
             case "Anim":
                 return AnimAction.Allocate(value, dict);
@@ -233,18 +225,8 @@ public static class ActionHelper
             case "Log":
                 return LogAction.Allocate(value);
             case "StrEvent":
-                {
-                    // value = "事件名" 或 "事件名|参数1,参数2"（参数按逗号拆开后随事件发出）
-                    var key = value ?? string.Empty;
-                    var arg = string.Empty;
-                    var index = key.IndexOf('|');
-                    if (index >= 0)
-                    {
-                        arg = key.Substring(index + 1);
-                        key = key.Substring(0, index);
-                    }
-                    return StrEventAction.Allocate(key, arg);
-                }
+                // name 为事件名，value 为逗号分隔的参数
+                return StrEventAction.Allocate(act.Name ?? string.Empty, value ?? string.Empty);
             case "NextOperation":
                 return NextOperationAction.Allocate();
             case "PointQuestion":

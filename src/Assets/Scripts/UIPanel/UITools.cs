@@ -90,7 +90,7 @@ namespace QFramework.Example
 				if (dev == null)
 				{
 					Debug.LogError(device + ":没有找到对应的Device配置");
-					return;
+					continue;
 				}
 				GameObject item = Instantiate(ItemPrefab.gameObject, Content);
 				item.name = dev.Name;

@@ -4,13 +4,15 @@ using QFramework;
 using UnityEngine;
 
 /// <summary>
-/// 移动：用 DOTween 把 value 指向的物体（路径，找不到时当作设备名）在 time 秒内移动到 to，补间结束时行为完成
+/// 移动 / 旋转 / 缩放（type 为 Move、Rotate、Scale）：用 DOTween 把 value 指向的物体（路径，找不到时当作设备名）
+/// 在 time 秒内移动、旋转、缩放到 to（本地坐标、欧拉角、缩放），补间结束时行为完成
 /// </summary>
 public class MoveAction : IAction
 {
     private static readonly SimpleObjectPool<MoveAction> mPool =
         new SimpleObjectPool<MoveAction>(() => new MoveAction(), null, 10);
 
+    private string type;
     private string path;
     private Vector3 to;
     private float time;
@@ -21,12 +23,13 @@ public class MoveAction : IAction
     {
     }
 
-    public static MoveAction Allocate(string path, Vector3 to, float time, Action OnFinished = null)
+    public static MoveAction Allocate(string type, string path, Vector3 to, float time, Action OnFinished = null)
     {
         var action = mPool.Allocate();
         action.ActionID = ActionKit.ID_GENERATOR++;
         action.Deinited = false;
         action.Reset();
+        action.type = type;
         action.path = path;
         action.to = to;
         action.time = time;
@@ -49,7 +52,9 @@ public class MoveAction : IAction
             return;
         }
         // 与 Inspector 里看到的数值一致：用本地坐标
-        tween = go.transform.DOLocalMove(to, time).OnComplete(OnTweenComplete);
+        var t = go.transform;
+        tween = (type == "Rotate" ? t.DOLocalRotate(to, time) : type == "Scale" ? (Tween)t.DOScale(to, time) : t.DOLocalMove(to, time))
+            .OnComplete(OnTweenComplete);
     }
 
     private void OnTweenComplete()

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace QFramework.Example
 {
     public partial class UIScore
@@ -11,13 +13,13 @@ namespace QFramework.Example
         }
 
         /// <summary>
-        /// 下载报告（网页端：报告模板和成绩数据交给网页下载）
+        /// 下载报告：网页端不能写本地文件，报告模板和成绩数据交给网页下载；其他平台与确认相同（填写报告保存到本地）
         /// </summary>
         private void DownLoad_OnClick()
         {
-            if (string.IsNullOrEmpty(InputName.text) || string.IsNullOrEmpty(InputId.text))
+            if (Application.platform != RuntimePlatform.WebGLPlayer || string.IsNullOrEmpty(InputName.text) || string.IsNullOrEmpty(InputId.text))
             {
-                //与确认相同：提示姓名或者学号为空
+                //姓名或者学号为空时同样提示
                 Confirm_OnClick();
                 return;
             }

@@ -31,16 +31,15 @@ namespace QFramework.Example
 
 		public void OnMouseSpeedChange(float value)
 		{
-			if (Global.appSetting.MouseMoveSpeed.Value > 0.01f && Global.appSetting.MouseMoveSpeed.Value < 0.1f)
-				Global.appSetting.MouseMoveSpeed.Value += value;
+			Global.appSetting.MouseMoveSpeed.Value = Mathf.Clamp(Global.appSetting.MouseMoveSpeed.Value + value, 0.01f, 0.1f);
 		}
 
 		public void OnVolumeChange(float value) 
 		{
-			if (AudioKit.Settings.MusicVolume.Value > .1f&&AudioKit.Settings.MusicVolume.Value < 1)
-				AudioKit.Settings.MusicVolume.Value += value;
-            if (AudioKit.Settings.VoiceVolume.Value > .1f && AudioKit.Settings.VoiceVolume.Value < 1)
-                AudioKit.Settings.VoiceVolume.Value += value;
+			//音乐与语音同一音量（滑动条同时改两者），在 0.1~1 之间
+			var volume = Mathf.Clamp(AudioKit.Settings.MusicVolume.Value + value, .1f, 1);
+			AudioKit.Settings.MusicVolume.Value = volume;
+			AudioKit.Settings.VoiceVolume.Value = volume;
         }
 
         private void OnMusicVolumeChanged(float v)

@@ -42,6 +42,7 @@ public class DeviceController : MonoSingleton<DeviceController>
                 UIKit.OpenPanelAsync<UIDeviceTip>(UILevel.PopUI).ToAction()
            .Start(this, () =>
            {
+               OnObjEnter(arg0, arg1);
            });
             }
             if (tip != null)

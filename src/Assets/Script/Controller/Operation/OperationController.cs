@@ -50,6 +50,7 @@ public partial class OperationController : MonoSingleton<OperationController>
         int count = 0;
         foreach (var item in Singleton<Global>.Instance.curModule.Operations)
         {
+            parseResult = Global.AppType.All;
             if (!string.IsNullOrEmpty(item.moduleType))
             {
                 Enum.TryParse(item.moduleType, out parseResult);
@@ -167,7 +168,7 @@ public partial class OperationController : MonoSingleton<OperationController>
                 if (index >= 0)
                 {
                     int sum = index;
-                    if (curAction != null && curAction.Status == ActionStatus.Finished)
+                    if (curAction == null || curAction.Status == ActionStatus.Finished)
                     {
                         sum ++;
                     }

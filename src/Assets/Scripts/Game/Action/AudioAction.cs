@@ -99,18 +99,20 @@ namespace QFramework
                             case "Sound":
                                 if (waitFinished)
                                 {
-                                    AudioKit.PlaySound(clip,loop, OnSoundPlayFinished);
+                                    AudioKit.PlaySound(clip,loop, OnSoundPlayFinished)?.SetVolume(volume);
                                 }
                                 else
                                 {
                                     this.Finish();
-                                    AudioKit.PlaySound(clip, loop);
+                                    AudioKit.PlaySound(clip, loop)?.SetVolume(volume);
                                 }
                                 break;
 
                             default:
                                 break;
                         }
+                        //音量：未给出时取设置里的音量
+                        (audioType == "Music" ? AudioKit.MusicPlayer : audioType == "Voice" ? AudioKit.VoicePlayer : null)?.SetVolume(volume);
                     }
                 });
                 loader.LoadAsync();
@@ -134,6 +136,7 @@ namespace QFramework
                     default:
                         break;
                 }
+                this.Finish();
             }
         }
 

@@ -84,7 +84,7 @@ namespace QFramework.Example
 		{
 			ItemPrefab.DOFade(alph, 0.5f);
 			Label.DOFade(alph, 0.5f);
-			Icon.gameObject.SetActive(alph == 1);
+			Icon.gameObject.SetActive(alph == 1 && mData.isShowIcon);
 		}
 		
 		protected override void OnShow()
