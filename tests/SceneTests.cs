@@ -1,8 +1,6 @@
 using System.Linq;
-using GCSeries.Core.Input;
 using HighlightPlus;
 using QFramework;
-using QFramework.Example;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -55,7 +53,7 @@ public class SceneTests
         Lab.Do("click UIOperationList/StepContent/13");
         Assert.False(beaker.GetComponent<HighlightTrigger>().enabled);
 
-        TypeEventSystem.Global.Send(new OnModuleQuit());
+        Lab.Do("click UIRightTop/homeBtn", "click UITipWindow/BtnContent/是");
         Assert.Empty(DeviceController.Instance.deviceDict);
     }
 

@@ -292,7 +292,7 @@ namespace QFramework.Example
                             Body one = mb.Value;
                             if (objBtnDataMap.ContainsKey(one))
                             {
-                                objBtnDataMap[one].SetStatus(status);
+                                objBtnDataMap[one].SetStatus(ObjToggleStatus.None);
                             }
                         }
                         SetUpStatus(body, true);
@@ -309,7 +309,7 @@ namespace QFramework.Example
                             Body one = mb.Value;
                             if (objBtnDataMap.ContainsKey(one))
                             {
-                                objBtnDataMap[one].SetStatus(status);
+                                objBtnDataMap[one].SetStatus(ObjToggleStatus.Full);
                             }
                         }
                         SetUpStatus(body, true);

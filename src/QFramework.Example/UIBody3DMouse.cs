@@ -33,7 +33,7 @@ namespace QFramework.Example
                     Body3DOjbItem obj = currentHitObject.GetComponent<Body3DOjbItem>();
                     if (obj != null)
                     {
-                        obj.objToggle.OnValueChanged.Invoke(!obj.objToggle.isOn);
+                        obj.objToggle.Set(!obj.objToggle.isOn);
                     }
                 }
             });
