@@ -6,7 +6,6 @@ namespace Coffee.UIEffects
 {
     public class UIEffect : MonoBehaviour
     {
-        public float effectFactor = 1f;
         public float colorFactor = 1f;
         public float blurFactor = 1f;
     }

@@ -29,7 +29,6 @@ namespace DG.Tweening
 
         /// <summary>Kills the tweens whose target or id is the given object; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false) => TweenManager.ForTarget(targetOrId, t => t.Kill(complete));
-        public static int KillAll(bool complete = false) => TweenManager.ForTarget(null, t => t.Kill(complete));
         public static int Play(object targetOrId) => TweenManager.ForTarget(targetOrId, t => t.Play());
         public static int Pause(object targetOrId) => TweenManager.ForTarget(targetOrId, t => t.Pause());
         public static int Restart(object targetOrId, bool includeDelay = true) => TweenManager.ForTarget(targetOrId, t => t.Restart(includeDelay));

@@ -206,7 +206,6 @@ namespace DG.Tweening
 
         public void DOPlay() { EnsureTween(); Each(t => t.Play()); }
         public void DOPause() => Each(t => t.Pause());
-        public void DOTogglePause() => Each(t => { if (t.isPlaying) t.Pause(); else t.Play(); });
         public void DORestart() { EnsureTween(); Each(t => t.Restart(true)); }
         public void DORewind() => Each(t => t.Rewind(true));
         public void DOPlayBackwards() => Each(t => t.PlayBackwards());

@@ -40,6 +40,5 @@ namespace DG.Tweening
         public static void PlayForward(this Tween t) => t?.PlayForward();
         public static bool IsActive(this Tween t) => t != null && t.active;
         public static bool IsPlaying(this Tween t) => t != null && t.active && t.isPlaying;
-        public static bool IsComplete(this Tween t) => t != null && t.active && t.isComplete;
     }
 }

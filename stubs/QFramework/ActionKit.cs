@@ -51,7 +51,6 @@ namespace QFramework
         public static IAction Coroutine(Func<IEnumerator> coroutineGetter) => CoroutineAction.Allocate(coroutineGetter);
 
         /// <summary>Number of actions the executor is running (started and not yet finished).</summary>
-        public static int RunningCount => ActionExecutor.Count;
 
         /// <summary>Drops every running action (Deinit-ed, no callbacks); for tests that start clean.</summary>
         public static void StopAll() => ActionExecutor.Clear();

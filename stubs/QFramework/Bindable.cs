@@ -29,7 +29,6 @@ namespace QFramework
         protected virtual void SetValue(T newValue) => mValue = newValue;
 
         /// <summary>Sets the value without telling the listeners.</summary>
-        public void SetValueWithoutEvent(T newValue) => SetValue(newValue);
 
         public IUnRegister Register(Action<T> onValueChanged)
         {

@@ -19,7 +19,6 @@ namespace QFramework
             for (int i = 0; i < initCount; i++) Push(mFactory());
         }
 
-        public int CurCount => mCacheStack.Count;
 
         void Push(T obj)
         {

@@ -76,7 +76,6 @@ namespace QFramework
 
         public void HideSelf() => Hide();
 
-        public void CloseSelf() => UIKit.ClosePanel(this);
 
         /// <summary>OnClose, ClearUIComponents, then the panel's GameObject is destroyed.</summary>
         public void Close()

@@ -11,8 +11,6 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum HorizontalAlignmentOptions { Left = 1, Center = 2, Right = 4, Justified = 8, Flush = 16, Geometry = 32 }
-    public enum VerticalAlignmentOptions { Top = 256, Middle = 512, Bottom = 1024, Baseline = 2048, Geometry = 4096, Capline = 8192 }
     public enum TextAlignmentOptions
     {
         TopLeft = 257, Top = 258, TopRight = 260, TopJustified = 264, TopFlush = 272, TopGeoAligned = 288,
@@ -29,7 +27,6 @@ namespace TMPro
 
     public class TMP_FontAsset : ScriptableObject
     {
-        public static TMP_FontAsset CreateFontAsset(Font font) => new TMP_FontAsset { name = font != null ? font.name : "" };
     }
 
     public abstract class TMP_Text : MaskableGraphic
@@ -107,9 +104,7 @@ namespace TMPro
     public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum InputType { Standard, AutoCorrect, Password }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-        public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
 
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }

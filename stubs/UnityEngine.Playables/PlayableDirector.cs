@@ -23,7 +23,6 @@ namespace UnityEngine.Playables
         public static Playable Null => default;
         public bool IsValid() => owner != null && version != 0 && owner.GraphVersion == version;
         public void SetSpeed(double value) { if (IsValid()) owner.GraphSpeed = value; }
-        public double GetSpeed() => IsValid() ? owner.GraphSpeed : 0;
         public double GetTime() => IsValid() ? owner.time : 0;
         public void SetTime(double value) { if (IsValid()) owner.time = value; }
         public double GetDuration() => IsValid() ? owner.duration : 0;

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering.Universal
 {
-    public enum CameraRenderType { Base, Overlay }
     public enum AntialiasingMode { None, FastApproximateAntialiasing, SubpixelMorphologicalAntiAliasing, TemporalAntiAliasing }
 
     [DisallowMultipleComponent]
     public class UniversalAdditionalCameraData : MonoBehaviour
     {
         [SerializeField] List<Camera> m_Cameras = new List<Camera>();
-        public CameraRenderType renderType { get; set; }
         /// <summary>The overlay cameras drawn over this base camera.</summary>
         public List<Camera> cameraStack => m_Cameras;
         public bool renderPostProcessing { get; set; }

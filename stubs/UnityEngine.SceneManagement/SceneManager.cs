@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
         internal readonly int handle;
         internal Scene(int handle) { this.handle = handle; }
         public string name => SceneManager.NameOf(handle);
-        public bool isLoaded => handle != 0;
         public int buildIndex => handle;
         public GameObject[] GetRootGameObjects() { var h = handle; return GameObject.Roots.Where(g => g.sceneHandle == h).ToArray(); }
     }

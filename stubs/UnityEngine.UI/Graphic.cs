@@ -14,7 +14,6 @@ namespace UnityEngine.UI
         static Material s_DefaultUI;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
         public Canvas canvas => GetComponentInParent<Canvas>();
         public int depth => transform.GetSiblingIndex();
@@ -45,9 +44,6 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
-        public enum Origin360 { Bottom, Right, Top, Left }
 
         [SerializeField] Sprite m_Sprite;
         [NonSerialized] Sprite m_OverrideSprite;
@@ -147,10 +143,4 @@ namespace UnityEngine.UI
         public virtual bool MaskEnabled() => IsActive() && graphic != null;
     }
 
-    public class RectMask2D : UIBehaviour
-    {
-        public Vector4 padding { get; set; }
-        public Vector2Int softness { get; set; }
-        public RectTransform rectTransform => transform as RectTransform;
-    }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine.UI
         [EngineState] bool pointerInside, pointerDown, hasSelection;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
         public Transition transition { get => m_Transition; set => m_Transition = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 

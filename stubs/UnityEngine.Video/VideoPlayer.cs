@@ -18,7 +18,6 @@ namespace UnityEngine.Video
         public ulong frameCount => (ulong)Math.Round(length * frameRate);
         public uint width { get; set; } = 1920;
         public uint height { get; set; } = 1080;
-        public string originalPath { get; set; } = "";
     }
 
     public class VideoPlayer : Behaviour, IEngineTicked

@@ -24,7 +24,6 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
-        public float speedMultiplier => 1f;
         public bool loop { get; internal set; }
         public int shortNameHash => Animator.StringToHash(stateName);
         public int fullPathHash => Animator.StringToHash("Base Layer." + stateName);

@@ -16,7 +16,6 @@ namespace UnityEngine
         string objName;
 
         public virtual string name { get => objName; set => objName = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => id;
 
         static bool IsNull(Object o) => o is null || o.destroyed;
@@ -165,5 +164,4 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     internal class EngineStateAttribute : Attribute { }
 
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 }

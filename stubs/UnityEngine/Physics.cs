@@ -66,34 +66,11 @@ namespace UnityEngine
         internal override Bounds LocalBox => new Bounds(center, size);
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        internal override Bounds LocalBox => new Bounds(center, Vector3.one * radius * 2);
-    }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
-        internal override Bounds LocalBox
-        {
-            get
-            {
-                var s = Vector3.one * radius * 2;
-                s[direction] = Math.Max(height, radius * 2);
-                return new Bounds(center, s);
-            }
-        }
-    }
 
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         /// <summary>The mesh's bounds: sharedMesh, else the MeshFilter's mesh (as Unity takes it when added), else a unit cube.</summary>
         internal override Bounds LocalBox => Mesh.BoundsOf(sharedMesh ?? GetComponent<MeshFilter>()?.sharedMesh);
     }

@@ -69,7 +69,6 @@ namespace UnityEngine
             if (!shaders.TryGetValue(name, out var s)) shaders[name] = s = new Shader { name = name };
             return s;
         }
-        public static int PropertyToID(string name) => name == null ? 0 : name.GetHashCode();
     }
 
     public class Material : Object
@@ -202,11 +201,6 @@ namespace UnityEngine
     }
 
     /// <summary>Unity's ImageConversion extension methods.</summary>
-    public static class ImageConversion
-    {
-        public static bool LoadImage(Texture2D tex, byte[] data, bool markNonReadable = false) => tex.LoadImage(data, markNonReadable);
-        public static byte[] EncodeToPNG(Texture2D tex) => tex.EncodeToPNG();
-    }
 
     public class RenderTexture : Texture
     {
@@ -521,7 +515,5 @@ namespace UnityEngine.Rendering
 {
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
     public enum RenderQueue { Background = 1000, Geometry = 2000, AlphaTest = 2450, GeometryLast = 2500, Transparent = 3000, Overlay = 4000 }
-    public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
-    public enum CullMode { Off, Front, Back }
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }

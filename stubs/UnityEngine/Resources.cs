@@ -31,7 +31,6 @@ namespace UnityEngine
             return placeholder;
         }
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-        public static void UnloadUnusedAssets() { }
     }
 
     public class TextAsset : Object
