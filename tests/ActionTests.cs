@@ -14,11 +14,8 @@ public class ActionTests
     static void Enter()
     {
         Lab.Start();
-        Lab.Do("onload new Lab/Beaker", "onload new Lab/Switch", "onload new Lab/Power", "click UIModeSelect/TechBtn");
-        var item = Lab.Find("UIModuleSelect/Content").GetComponentsInChildren<Button>()
-            .First(b => b.transform.Find("Label").GetComponent<TMP_Text>().text == "动作演示");
-        EventSystem.current.Click(item.gameObject);
-        Lab.Do("wait 1");
+        Lab.Do("onload new Lab/Beaker", "onload new Lab/Switch", "onload new Lab/Power", "click UIModeSelect/TechBtn",
+            "click UIModuleSelect/Content/动作演示", "wait 1");
     }
 
     /// <summary>The log lines the sample's Log actions wrote, in order (other lines dropped).</summary>

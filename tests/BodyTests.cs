@@ -17,11 +17,7 @@ public class BodyTests
         Lab.Start();
         foreach (var p in new[] { Skull, Rib, Skin, "Body/Human/Muscle/Outer", "Body/Human/Muscle/Inner", "Body/Microscope", "Body/Beaker" })
             Lab.Do($"onload new {p} BoxCollider MeshRenderer");
-        Lab.Do("click UIModeSelect/TechBtn");
-        var btn = Lab.Find("UIModuleSelect/Content").transform.Cast<Transform>()
-            .First(t => t.Find("Label").GetComponent<TextMeshProUGUI>().text == "人体结构");
-        EventSystem.current.Click(btn.gameObject);
-        Lab.Do("wait 0.5");
+        Lab.Do("click UIModeSelect/TechBtn", "click UIModuleSelect/Content/人体结构", "wait 0.5");
         if (pick) Lab.Do("click UI3DObjSelect/Content/BtnItem(Clone)");
     }
 

@@ -23,11 +23,7 @@ public class SceneTests
     {
         Lab.Start();
         Lab.Do(Scene.Select(s => "onload " + s).ToArray());
-        Lab.Do("click UIModeSelect/TechBtn");
-        var btn = Lab.Find("UIModuleSelect/Content").GetComponentsInChildren<Button>()
-            .First(b => b.transform.Find("Label").GetComponent<TextMeshProUGUI>().text == "场景与设备");
-        EventSystem.current.Click(btn.gameObject);
-        Lab.Do("wait 0.5");
+        Lab.Do("click UIModeSelect/TechBtn", "click UIModuleSelect/Content/场景与设备", "wait 0.5");
         if (step > 0) Lab.Do($"click UIOperationList/StepContent/{step}");
     }
 

@@ -19,10 +19,7 @@ public class ScoreTests
         Lab.Do("click UIModeSelect/ExamBtn", "wait 1");
         if (Lab.Find("UIModuleSelect").activeSelf)
         {
-            var btn = Lab.Find("UIModuleSelect/Content").GetComponentsInChildren<Button>()
-                .First(b => b.transform.Find("Label").GetComponent<TextMeshProUGUI>().text == "评分考核");
-            EventSystem.current.Click(btn.gameObject);
-            Lab.Do("wait 1");
+            Lab.Do("click UIModuleSelect/Content/评分考核", "wait 1");
         }
     }
 

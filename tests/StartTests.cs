@@ -17,10 +17,7 @@ public class StartTests
     /// <summary>Study → the module of that name in the list, then the frames its start takes.</summary>
     static void Enter(string module)
     {
-        Lab.Do("click UIModeSelect/TechBtn");
-        var item = Lab.Find("UIModuleSelect/Content").transform.Cast<Transform>().First(t => t.Find("Label").GetComponent<TMP_Text>().text == module);
-        EventSystem.current.Click(item.gameObject);
-        Lab.Do("wait 1");
+        Lab.Do("click UIModeSelect/TechBtn", "click UIModuleSelect/Content/" + module, "wait 1");
     }
 
     [Fact]

@@ -13,11 +13,7 @@ public class TipsTests
     static void Open(string module, int step = 0)
     {
         Lab.Start();
-        Lab.Do("click UIModeSelect/TechBtn", "onload new Lab/Beaker", "onload new Lab/Tube");
-        var btn = Lab.Find("UIModuleSelect/Content").transform.Cast<Transform>()
-            .First(t => t.Find("Label").GetComponent<TMP_Text>().text == module);
-        EventSystem.current.Click(btn.gameObject);
-        Lab.Do("wait 1");
+        Lab.Do("click UIModeSelect/TechBtn", "onload new Lab/Beaker", "onload new Lab/Tube", "click UIModuleSelect/Content/" + module, "wait 1");
         if (step > 0) Lab.Do($"click UIOperationList/StepContent/{step}");
     }
 
