@@ -9,14 +9,11 @@ using UnityEngine;
 /// 只算条件被连续轮询期间（上一帧或本帧轮询过）发生的点击，每次点击只成立一次：
 /// 状态还没开始等（或停了一阵又回来）之前的点击不算，一次点击也不会连过两个状态。
 /// </summary>
-public class ObjClickCondition : ICondition
+public class ObjClickCondition : ObjConditionBase
 {
-    public string deviceName;
     public bool isRight;
 
-    private ObjClickRecorder recorder;
     private int seenCount;
-    private int lastCheckFrame = int.MinValue;
 
     public ObjClickCondition(string deviceName, bool isRight)
     {
@@ -24,22 +21,8 @@ public class ObjClickCondition : ICondition
         this.isRight = isRight;
     }
 
-    public bool Check()
+    protected override bool Check(bool continuous)
     {
-        if (recorder == null)
-        {
-            recorder = ObjClickRecorder.Get(deviceName);
-            lastCheckFrame = int.MinValue;
-            if (recorder == null)
-            {
-                return false;
-            }
-        }
-
-        var frame = Time.frameCount;
-        var continuous = lastCheckFrame != int.MinValue && lastCheckFrame >= frame - 1;
-        lastCheckFrame = frame;
-
         var count = isRight ? recorder.rightClickCount : recorder.leftClickCount;
         if (!continuous)
         {

@@ -5,14 +5,11 @@ using UnityEngine;
 /// 按住期间一到时间就成立；若在两次轮询之间按下又松开，松开时按住的时长够也算。每次按下只成立一次。
 /// 与 ObjClick 一样，只算条件被连续轮询期间开始的按下。
 /// </summary>
-public class ObjClickLongCondition : ICondition
+public class ObjClickLongCondition : ObjConditionBase
 {
-    public string deviceName;
     public float time;
 
-    private ObjClickRecorder recorder;
     private int firedPressId;
-    private int lastCheckFrame = int.MinValue;
 
     public ObjClickLongCondition(string deviceName, float time)
     {
@@ -20,22 +17,8 @@ public class ObjClickLongCondition : ICondition
         this.time = time;
     }
 
-    public bool Check()
+    protected override bool Check(bool continuous)
     {
-        if (recorder == null)
-        {
-            recorder = ObjClickRecorder.Get(deviceName);
-            lastCheckFrame = int.MinValue;
-            if (recorder == null)
-            {
-                return false;
-            }
-        }
-
-        var frame = Time.frameCount;
-        var continuous = lastCheckFrame != int.MinValue && lastCheckFrame >= frame - 1;
-        lastCheckFrame = frame;
-
         if (!continuous)
         {
             // 开始等之前已经按下（或按过）的那一次不算

@@ -85,3 +85,36 @@ public class ObjClickRecorder : MonoBehaviour
         rightDown = false;
     }
 }
+
+/// <summary>
+/// 点击类条件的共同部分：找到设备的点击记录，并判断条件是否被连续轮询（上一帧或本帧轮询过）。
+/// 只算连续轮询期间发生的点击：状态还没开始等（或停了一阵又回来）之前的点击不算。
+/// </summary>
+public abstract class ObjConditionBase : ICondition
+{
+    public string deviceName;
+
+    protected ObjClickRecorder recorder;
+    private int lastCheckFrame = int.MinValue;
+
+    public bool Check()
+    {
+        if (recorder == null)
+        {
+            recorder = ObjClickRecorder.Get(deviceName);
+            lastCheckFrame = int.MinValue;
+            if (recorder == null)
+            {
+                return false;
+            }
+        }
+
+        var frame = Time.frameCount;
+        var continuous = lastCheckFrame != int.MinValue && lastCheckFrame >= frame - 1;
+        lastCheckFrame = frame;
+        return Check(continuous);
+    }
+
+    /// <param name="continuous">false 时是刚开始等：只记下当前的点击状态，不成立</param>
+    protected abstract bool Check(bool continuous);
+}
