@@ -96,7 +96,7 @@ public class TextQuestionAction : IAction
             data.scoreName = scoreName;
             float.TryParse(rightScore, out data.rightScore);
             float.TryParse(errorScore, out data.errorScore);
-            bool.TryParse(absolutely, out data.absolutely);
+            if (!string.IsNullOrEmpty(absolutely)) bool.TryParse(absolutely, out data.absolutely);
         }
         int.TryParse(optionType, out data.OptionType);
         UIKit.OpenPanelAsync<UITextQuestion>(UILevel.PopUI, data).ToAction().StartGlobal(() =>
