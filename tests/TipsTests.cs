@@ -236,4 +236,32 @@ public class TipsTests
         Lab.Do("click UIResultTip/Right");
         Assert.Equal(new[] { "仪器选错", "仪器选好" }, heard);
     }
+
+    [Fact]
+    public void PointQuestion_numbers_a_marker_on_each_object_and_logs_a_missing_path()
+    {
+        Open("问答与工具", 3);
+        Assert.Contains("没有找到路径Lab/Scale", Lab.Logs);
+        Assert.Equal(new[] { "1", "2" }, Lab.Find("UIPointQuestion/Content").transform.Cast<Transform>().Select(t => t.name));
+        Lab.Find("Lab/Tube").transform.position = new Vector3(1, 2, 3);
+        Lab.Do("wait 0.1");
+        Assert.Equal(Camera.main.WorldToScreenPoint(new Vector3(1, 2, 3)), Lab.Find("UIPointQuestion/Content/2").transform.position);
+    }
+
+    [Fact]
+    public void Point3DQuestion_places_markers_and_a_click_fires_its_event_and_removes_them_all()
+    {
+        Open("问答与工具", 4);
+        var heard = Heard("点中标记");
+        Assert.Equal(new Vector3(0, 1, 0), Lab.Find("标记1").transform.position);
+        Assert.Same(Lab.Find("Lab/Beaker").transform, Lab.Find("Lab/Beaker/标记2").transform.parent);
+        Lab.Do("touch 标记1", "wait 0.1");
+        Assert.Equal(new[] { "点中标记" }, heard);
+        Assert.Empty(Object.FindObjectsOfType<Point3DItem>());
+
+        Open("问答与工具", 4);
+        Assert.Equal(2, Object.FindObjectsOfType<Point3DItem>().Length);
+        Lab.Do("click UIOperationList/StepContent/0", "wait 0.1");
+        Assert.Empty(Object.FindObjectsOfType<Point3DItem>());
+    }
 }
