@@ -23,14 +23,13 @@ public static class Lab
         Application.logMessageReceived += (text, _, _) => Logs.Add(text);
     }
 
-    /// <summary>Forgets the previous run (objects, event handlers, actions, logs) and boots the app on the given App.xml.</summary>
+    /// <summary>Forgets the previous run (objects and the actions they run, event handlers, logs) and boots the app on the given App.xml.</summary>
     public static void Start(string appXml = null)
     {
         foreach (var root in GameObject.AllRoots()) UnityEngine.Object.DestroyImmediate(root);
         foreach (var events in new object[] { TypeEventSystem.Global, StringEventSystem.Global })
             foreach (var f in events.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
                 (f.GetValue(events) as IDictionary)?.Clear();
-        ActionKit.StopAll();
         Logs.Clear();
         Global.appXmlPath = appXml == null ? Path.Combine(Root, "Data", "App.xml") : Path.Combine(Root, "tests", "Data", appXml);
         Host.Boot(Root);

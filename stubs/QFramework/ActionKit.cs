@@ -50,10 +50,6 @@ namespace QFramework
         public static IAction Condition(Func<bool> condition) => ConditionAction.Allocate(condition);
         public static IAction Coroutine(Func<IEnumerator> coroutineGetter) => CoroutineAction.Allocate(coroutineGetter);
 
-        /// <summary>Number of actions the executor is running (started and not yet finished).</summary>
-
-        /// <summary>Drops every running action (Deinit-ed, no callbacks); for tests that start clean.</summary>
-        public static void StopAll() => ActionExecutor.Clear();
     }
 
     public static class IActionExtensions
@@ -128,27 +124,24 @@ namespace QFramework
             public IAction action;
             public ulong id;
             public GameObject owner;
-            public bool hasOwner;
             public Action onFinish;
         }
 
         static readonly List<Entry> entries = new List<Entry>();
         static bool hooked;
+        static GameObject globalOwner;
 
-        internal static int Count => entries.Count;
-
+        /// <summary>Runs the action each frame for its owner; a global action's owner is the persistent "ActionKit" object.</summary>
         internal static void Add(IAction action, GameObject owner, Action onFinish)
         {
             if (action == null) return;
             if (!hooked) { hooked = true; PlayerLoop.OnUpdate += Update; }
-            entries.Add(new Entry { action = action, id = action.ActionID, owner = owner, hasOwner = !ReferenceEquals(owner, null), onFinish = onFinish });
-        }
-
-        internal static void Clear()
-        {
-            var all = entries.ToArray();
-            entries.Clear();
-            foreach (var e in all) if (Alive(e)) e.action.Deinit();
+            if (ReferenceEquals(owner, null))
+            {
+                if (globalOwner == null) { globalOwner = new GameObject("ActionKit"); UnityEngine.Object.DontDestroyOnLoad(globalOwner); }
+                owner = globalOwner;
+            }
+            entries.Add(new Entry { action = action, id = action.ActionID, owner = owner, onFinish = onFinish });
         }
 
         static bool Alive(Entry e) => !e.action.Deinited && e.action.ActionID == e.id;
@@ -161,13 +154,13 @@ namespace QFramework
             {
                 if (!entries.Contains(e)) continue;
                 if (!Alive(e)) { entries.Remove(e); continue; }           // Deinit-ed by its user: stop silently
-                if (e.hasOwner && e.owner == null)                         // owner destroyed: stop and Deinit
+                if (e.owner == null)                         // owner destroyed: stop and Deinit
                 {
                     entries.Remove(e);
                     e.action.Deinit();
                     continue;
                 }
-                if (e.hasOwner && !e.owner.activeInHierarchy) continue;   // owner inactive: paused, as Unity's executor
+                if (!e.owner.activeInHierarchy) continue;   // owner inactive: paused, as Unity's executor
                 bool done;
                 try { done = e.action.Execute(dt); }
                 catch (Exception ex)

@@ -58,9 +58,6 @@ namespace QFramework
             foreach (var d in list.ToArray())
                 if (list.Contains(d)) ((Action<T>)d)(e);
         }
-
-        /// <summary>Drops every handler (tests start clean with this).</summary>
-        public void Clear() => handlers.Clear();
     }
 
     /// <summary>Events keyed by a string; handlers take no argument or one argument of type T.</summary>
