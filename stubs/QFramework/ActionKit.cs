@@ -46,7 +46,7 @@ namespace QFramework
 
         public static ISequence Sequence() => SequenceAction.Allocate();
         public static IAction Delay(float seconds, Action callback) => DelayAction.Allocate(seconds, callback);
-        public static IAction Callback(Action callback) => CallbackAction.Allocate(callback);
+        public static IAction Callback(Action callback) => ConditionAction.Allocate(() => { callback?.Invoke(); return true; });
         public static IAction Condition(Func<bool> condition) => ConditionAction.Allocate(condition);
         public static IAction Coroutine(Func<IEnumerator> coroutineGetter) => CoroutineAction.Allocate(coroutineGetter);
 
@@ -111,7 +111,7 @@ namespace QFramework
     {
         public static ISequence Delay(this ISequence self, float seconds) => self.Append(DelayAction.Allocate(seconds, null));
         public static ISequence Delay(this ISequence self, float seconds, Action callback) => self.Append(DelayAction.Allocate(seconds, callback));
-        public static ISequence Callback(this ISequence self, Action callback) => self.Append(CallbackAction.Allocate(callback));
+        public static ISequence Callback(this ISequence self, Action callback) => self.Append(ActionKit.Callback(callback));
         public static ISequence Condition(this ISequence self, Func<bool> condition) => self.Append(ConditionAction.Allocate(condition));
         public static ISequence Coroutine(this ISequence self, Func<IEnumerator> coroutineGetter) => self.Append(CoroutineAction.Allocate(coroutineGetter));
     }
@@ -287,53 +287,6 @@ namespace QFramework
             Status = ActionStatus.NotStart;
             Paused = false;
             mElapsed = 0f;
-        }
-
-        public void Deinit()
-        {
-            if (Deinited) return;
-            Deinited = true;
-            mCallback = null;
-            mPool.Recycle(this);
-        }
-    }
-
-    internal class CallbackAction : IAction
-    {
-        static readonly SimpleObjectPool<CallbackAction> mPool = new SimpleObjectPool<CallbackAction>(() => new CallbackAction());
-        Action mCallback;
-
-        CallbackAction() { }
-
-        public static CallbackAction Allocate(Action callback)
-        {
-            var a = mPool.Allocate();
-            a.ActionID = ActionKit.ID_GENERATOR++;
-            a.Deinited = false;
-            a.Reset();
-            a.mCallback = callback;
-            return a;
-        }
-
-        public ulong ActionID { get; set; }
-        public ActionStatus Status { get; set; }
-        public bool Paused { get; set; }
-        public bool Deinited { get; set; }
-
-        public void OnStart() { }
-
-        public void OnExecute(float dt)
-        {
-            mCallback?.Invoke();
-            this.Finish();
-        }
-
-        public void OnFinish() { }
-
-        public void Reset()
-        {
-            Status = ActionStatus.NotStart;
-            Paused = false;
         }
 
         public void Deinit()
