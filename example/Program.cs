@@ -53,6 +53,7 @@ public static class Host
         draw.SetActive(true);
         new GameObject("AppStart", typeof(AppStart));
         PlayerLoop.Run(0.5f, Frame);
+        Camera.main.transform.SetParent(QFramework.UIRoot.Instance.transform.Find("ZFrame"), false); // the camera sits in the zSpace rig
     }
 
     /// <summary>Runs one command line, then a few frames; false on quit.</summary>

@@ -39,6 +39,10 @@ public class BodyTests
         Assert.True(Active("UIRoot/UIBody3D") && Show3DCamera.instance.isActiveAndEnabled);
         Assert.NotNull(Lab.Find<Body3DOjbItem>(Skull).objToggle);
         Assert.Equal(new Vector3(0, 0, -2), Show3DCamera.instance.transform.position);
+
+        Lab.Do("click UIOperationList/StepContent/1", "click UIOperationList/StepContent/0", "click UI3DObjSelect/Content/BtnItem(Clone)");
+        Assert.False(Active("UIRoot/UI3DObjSelect"));
+        Assert.True(Active("UIRoot/UIBody3D"));
     }
 
     [Fact]

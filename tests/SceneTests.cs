@@ -165,6 +165,7 @@ public class SceneTests
         Assert.Equal(new Vector3(0, 1, -1), frame.position);
         Lab.Do("click UICameraSwitch/Far", "wait 0.5");
         Assert.Equal(new Vector3(0, 2, -4), frame.position);
+        Assert.Equal(frame.position, Go("UIRoot/ZFrame/Main Camera").transform.position);
         Assert.False(Lab.Find<Toggle>("UICameraSwitch/Near").isOn);
         Lab.Do("key W");
         Assert.False(Lab.Find<Toggle>("UICameraSwitch/Far").isOn);
@@ -177,7 +178,7 @@ public class SceneTests
     public void CameraLock_stops_moving_but_right_drag_still_rotates_within_the_pitch_limit()
     {
         Enter(11);
-        var cam = Go("Main Camera").transform;
+        var cam = Go("UIRoot/ZFrame/Main Camera").transform;
         var pos = cam.position;
         Lab.Do("key W");
         Assert.Equal(pos, cam.position);
@@ -194,5 +195,10 @@ public class SceneTests
         Assert.Equal(new[] { "烧杯", "试管" }, content.Cast<Transform>().Select(t => t.Find("Name").GetComponent<TextMeshProUGUI>().text));
         Assert.NotNull(content.GetChild(0).Find("IconBg/Icon").GetComponent<Image>().sprite);
         Assert.Equal(new Vector2(0, 0.5f), Lab.Find<Image>("UIBackPack/bg").rectTransform.pivot);
+        var again = """<Action type="UIBackPack" devices="试管,未知,烧杯" position="right" />""";
+        ActionHelper.GetAction(XMLTool.XmlParser.ParseAction(System.Xml.Linq.XElement.Parse(again))).Start(Go("Lab"));
+        Lab.Do("wait 0.1");
+        Assert.Equal(new[] { "试管", "烧杯" }, content.Cast<Transform>().Select(t => t.Find("Name").GetComponent<TextMeshProUGUI>().text));
+        Assert.Equal(new Vector2(1, 0.5f), Lab.Find<Image>("UIBackPack/bg").rectTransform.pivot);
     }
 }

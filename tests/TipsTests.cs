@@ -133,6 +133,8 @@ public class TipsTests
         Lab.Do("click UIVideo/Content/CloseBtn");
         Assert.Equal(new[] { "视频结束", "视频关闭" }, heard);
         Assert.False(Shown("UIVideo"));
+        Lab.Do("click UIOperationList/StepContent/6", "click UIOperationList/StepContent/7", "wait 5.2");
+        Assert.Equal(new[] { "视频结束", "视频关闭", "视频结束" }, heard);
     }
 
     [Fact]

@@ -39,7 +39,6 @@ namespace QFramework.Example
 			Content.anchoredPosition = mData.offset;
 			Player.isLooping = false;
 			Player.url = Global.videoPath + mData.url;
-			Player.Play();
 		}
 
 		/// <summary>
@@ -55,6 +54,7 @@ namespace QFramework.Example
 
 		protected override void OnShow()
 		{
+			Player.Play();
 		}
 
 		protected override void OnHide()

@@ -199,6 +199,7 @@ public class Body3DController : MonoSingleton<Body3DController>
     /// </summary>
     public void Refresh()
     {
+        Clear();
         Parser(Singleton<Global>.Instance.cur3DPart);
     }
 

@@ -26,6 +26,7 @@ namespace QFramework.Example
 		}
 		protected override void OnOpen(IUIData uiData = null)
 		{
+			mData = uiData as UIBackPackData ?? new UIBackPackData();
 			Content.RemoveAllChildren();
 			foreach (var param in mData.devices)
 			{
@@ -33,7 +34,7 @@ namespace QFramework.Example
 				if (device == null)
 				{
 					Debug.LogError(param + ":没有找到对应的Device配置");
-					return;
+					continue;
 				}
 
 				var item = Instantiate(ItemPrefab.gameObject, Content);
