@@ -145,8 +145,8 @@ namespace QFramework
             self.UnRegisterWhenDisabled(component == null ? null : component.gameObject);
     }
 
-    /// <summary>Hidden helper component: unregisters its entries when its GameObject is destroyed.</summary>
-    public class UnRegisterOnDestroyTrigger : MonoBehaviour
+    /// <summary>Hidden helper component's entries: unregistered together when its GameObject is destroyed.</summary>
+    public abstract class UnRegisterTrigger : MonoBehaviour
     {
         [EngineState] readonly List<IUnRegister> unRegisters = new List<IUnRegister>();
         public void Add(IUnRegister u) { if (u != null) unRegisters.Add(u); }
@@ -159,18 +159,12 @@ namespace QFramework
         void OnDestroy() => UnRegister();
     }
 
+    /// <summary>Hidden helper component: unregisters its entries when its GameObject is destroyed.</summary>
+    public class UnRegisterOnDestroyTrigger : UnRegisterTrigger { }
+
     /// <summary>Hidden helper component: unregisters its entries when its GameObject is disabled (or destroyed).</summary>
-    public class UnRegisterOnDisableTrigger : MonoBehaviour
+    public class UnRegisterOnDisableTrigger : UnRegisterTrigger
     {
-        [EngineState] readonly List<IUnRegister> unRegisters = new List<IUnRegister>();
-        public void Add(IUnRegister u) { if (u != null) unRegisters.Add(u); }
-        public void UnRegister()
-        {
-            var all = unRegisters.ToArray();
-            unRegisters.Clear();
-            foreach (var u in all) u.UnRegister();
-        }
         void OnDisable() => UnRegister();
-        void OnDestroy() => UnRegister();
     }
 }
