@@ -178,6 +178,16 @@ public class TipsTests
         Open("问答与工具");
         Lab.Do("click UITextQuestion/OptionContent/1", "click UITextQuestion/BtnContent/提交");
         Assert.Equal(0f, Score("问答选择题"));
+
+        string[] all = { "click UITextQuestion/OptionContent/1", "click UITextQuestion/OptionContent/2", "click UITextQuestion/OptionContent/3", "click UITextQuestion/BtnContent/提交" };
+        Open("问答与工具");
+        Lab.Do(all);
+        Assert.Equal(0f, Score("问答选择题"));
+        Lab.Start("WrongScore.xml");
+        Lab.Do("click UIModeSelect/ExamBtn", "wait 1");
+        ScoreController.Instance.Set("选择题扣分", 10);
+        Lab.Do(all);
+        Assert.Equal(0f, Score("选择题扣分"));
     }
 
     [Fact]

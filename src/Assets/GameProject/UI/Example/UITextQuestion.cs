@@ -174,6 +174,10 @@ namespace QFramework.Example
 							count++;
 						}
 					}
+					else if (t.isOn)
+					{
+						count--;
+					}
 				}
 				if (mData.absolutely && count != mData.answers.Count)
 				{
@@ -192,6 +196,10 @@ namespace QFramework.Example
 						{
 							count++;
 						}
+					}
+					else if (t.isOn)
+					{
+						count++;
 					}
 				}
 				if (mData.absolutely && count > 0)
