@@ -131,8 +131,14 @@ public class BodyTests
 
         Lab.Do("input UIBody3DMenuTree/RootContent/Input 骨");
         Assert.Equal(new[] { "组骨骼>", "头骨>", "肋骨>" }, Lab.Find("UIBody3DMenuTree/RootContent/SearchContent").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+        Lab.Do("click UIBody3DMenuTree/RootContent/SearchContent/SearchItem(Clone)/Button");
+        Assert.True(Active("Body/Human/Bone") && Active(Rib) && Active($"{bone}/ToggleContent/Obj/Full"));
+        Lab.Do("input UIBody3DMenuTree/RootContent/Input 层");
+        Assert.Equal(new[] { "浅层>", "深层>" }, Lab.Find("UIBody3DMenuTree/RootContent/SearchContent").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
         Lab.Do("click UIBody3DMenuTree/RootContent/Close");
         Assert.False(Lab.Find<UIBody3D>("UIBody3D").HideAll.isOn);
+        Lab.Do("click UIBody3D/LeftContent/MenuBtn", "wait 1");
+        Assert.True(Active("UIRoot/UIBody3DMenuTree") && Text($"{bone}/ToggleContent/Label") == "骨骼");
     }
 
     [Fact]

@@ -60,6 +60,7 @@ namespace QFramework.Example
         protected override void OnOpen(IUIData uiData = null)
         {
             mData = uiData as UIBody3DMenuTreeData ?? new UIBody3DMenuTreeData();
+            contentAnim.onComplete?.RemoveAllListeners();
             contentAnim.DORestart();
 
             Content.RemoveAllChildren();
@@ -77,7 +78,7 @@ namespace QFramework.Example
 
                 Toggle startBtn = item.transform.Find("ToggleContent/UI").GetComponent<Toggle>();
                 Button btn = item.transform.Find("ToggleContent/Obj").GetComponent<Button>();
-                item.transform.Find("ToggleContent/Label").GetComponentInChildren<TextMeshProUGUI>().text = one.Name;
+                item.transform.Find("ToggleContent/Label").GetComponentInChildren<TextMeshProUGUI>(true).text = one.Name;
                 item.transform.Find("ToggleContent").GetComponent<HorizontalLayoutGroup>().padding = new RectOffset(depth * 15, 5, 2, 2);
                 if (depth != 0)
                 {
@@ -155,7 +156,8 @@ namespace QFramework.Example
                             {
                                 Button btn=item.transform.Find("Button").GetComponent<Button>();
                                 btn.onClick.AddListener(() => {
-                                    child.Find("ToggleContent/Obj").GetComponent<Toggle>().isOn = true;
+                                    Button obj = child.Find("ToggleContent/Obj").GetComponent<Button>();
+                                    objBtnDataMap.Values.First(d => d.btn == obj).SetStatus(ObjToggleStatus.Full);
                                 });
                                 Transform t = btn.transform.Find("Label");
                                 if (t != null)
@@ -166,7 +168,6 @@ namespace QFramework.Example
                                         textMesh.text = "组" + name+">";
                                     }
                                 }
-                                CheckChildren(sub, str);
                             }
                             else
                             {
@@ -181,6 +182,7 @@ namespace QFramework.Example
                                 }
                             }
                         }
+                        CheckChildren(child.Find("SubContent"), str);
                     }
                 }
             }
