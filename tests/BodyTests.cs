@@ -187,6 +187,7 @@ public class BodyTests
         Assert.NotNull(Lab.Find("Beaker(Clone)"));
         Lab.Do("click UIOperationList/StepContent/2");
         Assert.False(Active("UIRoot/UI3DObjShow") || Show3DCamera.instance.gameObject.activeSelf);
+        Assert.Throws<System.ArgumentException>(() => Lab.Find("Beaker(Clone)"));
     }
 
     [Fact]

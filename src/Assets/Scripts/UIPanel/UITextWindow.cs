@@ -63,6 +63,7 @@ namespace QFramework.Example
 			if (!string.IsNullOrEmpty(mData.audio))
 			{
 				string path = Global.audioPath + mData.audio;
+				loader.Recycle2Cache();
 				loader = ResLoader.Allocate();
 				loader.Add2Load(LocalAudioResUtil.ToLocalAudioResName(path), (x, res) =>
 				{
@@ -103,6 +104,7 @@ namespace QFramework.Example
 
 		protected override void OnClose()
 		{
+			loader.Recycle2Cache();
 		}
 		protected override void ClearUIComponents()
 		{

@@ -70,6 +70,7 @@ namespace QFramework.Example
 			if (!string.IsNullOrEmpty(mData.audio))
 			{
 				string path = Global.audioPath + mData.audio;
+				loader?.Recycle2Cache();
 				loader = ResLoader.Allocate();
 				loader.Add2Load(LocalAudioResUtil.ToLocalAudioResName(path), (x, res) =>
 				{

@@ -71,6 +71,7 @@ namespace QFramework.Example
 
 			mData = uiData as UIToolsData ?? new UIToolsData();
 
+			answers = null;
 			if (!string.IsNullOrEmpty(mData.answer))
 			{
 				answers = mData.answer.Split(',').ToList();
@@ -218,6 +219,7 @@ namespace QFramework.Example
 
 		protected override void OnClose()
 		{
+			mResLoader.Recycle2Cache();
 		}
 
 		public void OnModuleQuit(OnModuleQuit arg)

@@ -55,6 +55,7 @@ public class Body3DOjbItem : MonoBehaviour
                         colorToggle?.SetColor(isOn);
                         //添加拖动、但只有colorToggle存在的情况下
                         objDrag = gameObject.GetOrAddComponent<ObjDrag>();
+                        objDrag.OnDragEnd.RemoveAllListeners();
                         objDrag.OnDragEnd.AddListener((obj) =>
                         {
                             MonoSingleton<Body3DController>.Instance.AddMoveObj(this.gameObject);
@@ -128,6 +129,11 @@ public class Body3DOjbItem : MonoBehaviour
     private void OnBody3DDragHandler(OnBody3DDragChanged drag)
     {
         RefreshDrag();
+    }
+
+    private void OnDestroy()
+    {
+        TypeEventSystem.Global.UnRegister<OnBody3DDragChanged>(OnBody3DDragHandler);
     }
 
     public void RefreshDrag()

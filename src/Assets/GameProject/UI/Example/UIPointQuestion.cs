@@ -36,6 +36,7 @@ namespace QFramework.Example
 			TypeEventSystem.Global.Register<OperationController.StepStatusOnChange>(OnStepChanged).UnRegisterWhenDisabled(gameObject);
 			mData = uiData as UIPointQuestionData ?? new UIPointQuestionData();
             Content.RemoveAllChildren();
+            pointMap.Clear();
             string[] paths = mData.paths.Split(',');
             for (int i = 0; i < paths.Length; i++)
             {
@@ -45,7 +46,7 @@ namespace QFramework.Example
                 {
                     GameObject point = Instantiate(PointPrefab.gameObject, Content);
                     point.name = (i + 1).ToString();
-                    pointMap.Add(obj, point);
+                    pointMap[obj] = point;
                 }
                 else
                 {

@@ -103,6 +103,8 @@ namespace QFramework.Example
 	        FreeCameraController.instance.SetLock(true,true);
 	        Show3DCamera.instance.gameObject.SetActive(false);
 	        loader.Recycle2Cache();
+	        loader = ResLoader.Allocate();
+	        if (curObj) Destroy(curObj);
         }
 	
         protected override void OnClose()

@@ -83,6 +83,7 @@ namespace QFramework.Example
 
 		protected override void OnClose()
 		{
+			mResLoader.Recycle2Cache();
 		}
 
 		public void OnModuleQuit(OnModuleQuit arg)

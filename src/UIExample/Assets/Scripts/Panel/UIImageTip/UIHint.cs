@@ -68,6 +68,7 @@ namespace QFramework.Example
             if (!string.IsNullOrEmpty(mData.audio))
             {
 				var path = Global.audioPath + mData.audio;
+				loader?.Recycle2Cache();
 				loader = ResLoader.Allocate();
 				loader.Add2Load(LocalAudioResUtil.ToLocalAudioResName(path), (success, res) =>
 				{

@@ -17,6 +17,7 @@ namespace QFramework.Example
 	public class UIImageTip : UIPanel
 	{
 		DOTweenAnimation loadingAnim;
+		ResLoader loader;
 		public const string Name = "UIImageTip";
 
 		[SerializeField]
@@ -52,7 +53,8 @@ namespace QFramework.Example
 			Img.gameObject.SetActive(false);
 			Img.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
-			ResLoader loader = ResLoader.Allocate();
+			loader?.Recycle2Cache();
+			loader = ResLoader.Allocate();
 			var realPath = Global.imagePath + mData.imgPath;
 			loader.Add2Load(NetImageResUtil.ToNetImageResName(realPath), (success, res) =>
 			{
@@ -88,6 +90,7 @@ namespace QFramework.Example
 
 		protected override void OnClose()
 		{
+			loader?.Recycle2Cache();
 		}
 
 		protected override void ClearUIComponents()
