@@ -115,6 +115,11 @@ public class ActionTests
         Assert.NotEqual(ActionStatus.Finished, act.Status);
         Lab.Do("wait 1");
         Assert.True(act.Deinited);
+        Run("""<Action type="Script" name="停下" value="Demo" finishedEvent="停" />""", 0.1f).Deinit();
+        var next = Run("""<Action type="Script" name="再等" value="Demo" finishedEvent="再停" />""", 0.1f);
+        StringEventSystem.Global.Send("停");
+        Lab.Do("wait 0.1");
+        Assert.False(next.Deinited);
     }
 
     [Fact]

@@ -75,6 +75,11 @@ public class TipsTests
         Assert.Contains("AudioKit: play voice \"tip\" (0.3 s, volume 1)", Lab.Logs);
         Lab.Do("wait 1");
         Assert.False(Shown("UIHint"));
+        var done = 0;
+        TypeEventSystem.Global.Register<OperationController.StepStatusOnChange>(c => done += c.curIndex == 3 && c.status == OperationController.StepStatus.Finished ? 1 : 0);
+        string Step(int i) => "click UIOperationList/StepContent/" + i;
+        Lab.Do(Step(2), Step(3), Step(2), Step(3), "wait 0.5");
+        Assert.Equal(0, done);
     }
 
     [Fact]

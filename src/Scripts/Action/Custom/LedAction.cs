@@ -85,6 +85,7 @@ namespace QFramework
                 }
             }
             this.Finish();
+            OnFinished?.Invoke();
         }
 
         public void OnExecute(float dt)

@@ -31,6 +31,8 @@ namespace QFramework
             action.Reset();
             action.paths = paths;
             action.name = name;
+            action.color = Color.green;
+            action.scale = Vector2.one;
             if (!string.IsNullOrEmpty(color))
             {
                 action.color = Utility.ToColor(color);
@@ -73,6 +75,7 @@ namespace QFramework
                     go.GetOrAddComponent<LineRendererToMesh>().BakeMesh();
                 }
                 this.Finish();
+                OnFinished?.Invoke();
             });
             loader.LoadAsync();
         }
@@ -101,6 +104,7 @@ namespace QFramework
                 OnFinished = null;
                 Deinited = true;
                 loader?.Recycle2Cache();
+                loader = null;
                 mPool.Recycle(this);
             }
         }

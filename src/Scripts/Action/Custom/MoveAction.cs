@@ -49,6 +49,7 @@ public class MoveAction : IAction
         {
             Debug.LogError("没有找到物体 :" + path);
             this.Finish();
+            OnFinished?.Invoke();
             return;
         }
         // 与 Inspector 里看到的数值一致：用本地坐标

@@ -47,6 +47,7 @@ namespace QFramework
         {
             StringEventSystem.Global.UnRegister(finishedEvent, OnCustomFinished);
             this.Finish();
+            OnFinished?.Invoke();
         }
 
         public void OnExecute(float dt)
@@ -69,6 +70,7 @@ namespace QFramework
         {
             if (!Deinited)
             {
+                StringEventSystem.Global.UnRegister(finishedEvent, OnCustomFinished);
                 OnFinished = null;
                 Deinited = true;
                 mPool.Recycle(this);

@@ -47,6 +47,7 @@ namespace QFramework
                if(mActions[i].Execute(dt))
                {
                    this.Finish();
+                   return;
                }
             }
         }

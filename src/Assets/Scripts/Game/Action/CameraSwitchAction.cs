@@ -85,12 +85,13 @@ namespace QFramework
                 uIData.isOn = datas["isOn"];
             }
 
-            float.TryParse(datas["nearTime"], out uIData.nearTime);
-            float.TryParse(datas["normalTime"], out uIData.normalTime);
+            float.TryParse(datas.ContainsKey("nearTime") ? datas["nearTime"] : "0", out uIData.nearTime);
+            float.TryParse(datas.ContainsKey("normalTime") ? datas["normalTime"] : "0", out uIData.normalTime);
 
             UIKit.OpenPanelAsync<UICameraSwitch>(level: UILevel.Bg1, uiData: uIData).ToAction().StartGlobal(() =>
             {
                 this.Finish();
+                OnFinished?.Invoke();
             });
         }
         public void OnExecute(float dt)

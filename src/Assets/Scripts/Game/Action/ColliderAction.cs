@@ -36,6 +36,7 @@ namespace QFramework
             action.path = path;
             action.args = args;
             action.deviceName = deviceName;
+            action.OnFinished = OnFinished;
             return action;
         }
 
@@ -96,6 +97,7 @@ namespace QFramework
                 }
             }
             this.Finish();
+            OnFinished?.Invoke();
         }
         public void OnExecute(float dt)
         {

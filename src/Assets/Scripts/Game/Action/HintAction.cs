@@ -29,7 +29,10 @@ namespace QFramework
             action.Deinited = false;
             action.Reset();
             action.txt = txt;
-            float.TryParse(time, out action.time);
+            if (!float.TryParse(time, out action.time))
+            {
+                action.time = -1;
+            }
             bool.TryParse(icon, out action.showIcon);
             action.audio = audio;
             action.OnFinished = OnFinished;
@@ -49,18 +52,26 @@ namespace QFramework
             data.isShowIcon = showIcon;
             data.audio = audio;
 
+            // 等待中被回收又被申请时 ActionID 会变：旧的延时不再结束新的这次使用
+            var id = ActionID;
             UIKit.OpenPanelAsync<UIHint>(level:UILevel.Common,uiData: data).ToAction().StartGlobal(() =>
             {
                 if (data.time != -1)
                 {
                     ActionKit.Delay(data.time, () =>
                     {
+                        if (ActionID != id)
+                        {
+                            return;
+                        }
                         this.Finish();
+                        OnFinished?.Invoke();
                     }).StartGlobal();
                 }
                 else
                 {
                     this.Finish();
+                    OnFinished?.Invoke();
                 }
             });
         }

@@ -62,6 +62,7 @@ namespace QFramework
             UIKit.OpenPanelAsync<UIImageTip>(level: UILevel.Common, uiData: data).ToAction().StartGlobal(() => 
             {
                 this.Finish();
+                OnFinished?.Invoke();
             });
         }
 

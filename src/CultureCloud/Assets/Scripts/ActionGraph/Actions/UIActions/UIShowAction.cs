@@ -72,6 +72,7 @@ public class UIShowAction : IAction
         if (uiType == null)
         {
             Debug.LogError(uiName + " 类型没有找到");
+            this.Finish();
             return;
         }
         if (isShow)
