@@ -41,6 +41,10 @@ public class ActionTests
         Assert.Equal("取烧杯 点火 关火 清洗", Steps());
         Assert.Equal(1, changed);
         Assert.Equal("清理", OperationController.Instance.operation.name);
+        Lab.Logs.Clear();
+        OperationController.Instance.Begin();
+        Lab.Do("wait 0.2");
+        Assert.Equal("清洗", Steps());
     }
 
     [Fact]

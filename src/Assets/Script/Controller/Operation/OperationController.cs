@@ -129,8 +129,8 @@ public partial class OperationController : MonoSingleton<OperationController>
 
     public void Begin()
     {
-        index = 0;
-        Execute(index);
+        index = -1;
+        Execute(0);
     }
 
     public void AddStep(Step step)
