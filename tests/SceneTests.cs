@@ -51,6 +51,8 @@ public class SceneTests
 
         Lab.Do("click UIRightTop/homeBtn", "click UITipWindow/BtnContent/是");
         Assert.Empty(DeviceController.Instance.deviceDict);
+        Lab.Do("hover Lab/Beaker", "click UIModeSelect/TechBtn", "click UIModuleSelect/Content/动作演示", "wait 0.2");
+        Assert.DoesNotContain(Lab.Logs, l => l.Contains("NullReferenceException"));
     }
 
     [Fact]

@@ -89,6 +89,10 @@ public class DeviceItem : MonoBehaviour
         tipItem = null;
         StringEventSystem.Global.UnRegister<string[]>(Global.HighLightTrigger, OnHighLightTriggerEvent);
         TypeEventSystem.Global.UnRegister<OperationController.StepStatusOnChange>(OnStepChanged);
+        UIRoot.Instance.transform.Find("ZMouse").GetComponent<ZPointer>().OnObjectEntered.RemoveListener(OnObjEnter);
+        UIRoot.Instance.transform.Find("ZStylus").GetComponent<ZPointer>().OnObjectEntered.RemoveListener(OnObjEnter);
+        UIRoot.Instance.transform.Find("ZMouse").GetComponent<ZPointer>().OnObjectExited.RemoveListener(OnObjExit);
+        UIRoot.Instance.transform.Find("ZStylus").GetComponent<ZPointer>().OnObjectExited.RemoveListener(OnObjExit);
     }
 
     private void OnHighLightTriggerEvent(string[] obj)
@@ -99,7 +103,7 @@ public class DeviceItem : MonoBehaviour
         }
 
         bool isEnable = true;
-        bool.TryParse(obj[0], out isEnable);
+        if (bool.TryParse(obj[0], out var parsed)) isEnable = parsed;
         if (obj.Length == 1 || (obj.Length > 1 && obj[1] == device.Name))
         {
             if (gameObject.GetComponent<HighlightTrigger>() != null)
