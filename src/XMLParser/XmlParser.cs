@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
@@ -256,7 +257,7 @@ namespace XMLTool
                 case "Scale":
                     var moveOrAction = new MoveOrAction();
                     moveOrAction.to = Utility.GetVector3FromStrArray(action.Attribute("to").Value);
-                    moveOrAction.time = float.Parse(action.Attribute("time").Value);
+                    moveOrAction.time = float.Parse(action.Attribute("time").Value, CultureInfo.InvariantCulture);
                     actionNode = moveOrAction;
                     break;
                 case "Anim":
@@ -1128,7 +1129,7 @@ namespace XMLTool
                                 da.scale = Utility.GetVector3FromStrArray(data.Attribute("scale")?.Value);
                             }
 
-                            float.TryParse(data.Attribute("rotateSpeed")?.Value, out da.rotateSpeed);
+                            float.TryParse(data.Attribute("rotateSpeed")?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out da.rotateSpeed);
                             var orderAttribute = data.Attribute("order");
                             if (orderAttribute != null)
                             {
@@ -1208,20 +1209,20 @@ namespace XMLTool
                             var autoHideAttribute = node.Attribute("autoHide");
                             if (autoHideAttribute != null)
                             {
-                                float.TryParse(autoHideAttribute.Value, out data.autoHide);
+                                float.TryParse(autoHideAttribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.autoHide);
                             }
 
                             data.scoreStepName = node.Attribute("scoreStepName")?.Value;
                             var attRightScore = node.Attribute("rightScore");
                             if (attRightScore != null)
                             {
-                                float.TryParse(attRightScore.Value, out data.rightScore);
+                                float.TryParse(attRightScore.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.rightScore);
                             }
 
                             var attWrongScore = node.Attribute("wrongScore");
                             if (attWrongScore != null)
                             {
-                                float.TryParse(attWrongScore.Value, out data.wrongScore);
+                                float.TryParse(attWrongScore.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.wrongScore);
                             }
 
                             inputAction.data.btns.Add(data);
@@ -1284,37 +1285,37 @@ namespace XMLTool
                             var attRorateSpeed = node.Attribute("rotateSpeed");
                             if (attRorateSpeed != null)
                             {
-                                float.TryParse(attRorateSpeed.Value, out data.rotateSpeed);
+                                float.TryParse(attRorateSpeed.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.rotateSpeed);
                             }
                             var attMoveSpeed = node.Attribute("moveSpeed");
                             if (attMoveSpeed != null)
                             {
-                                float.TryParse(attMoveSpeed.Value, out data.moveSpeed);
+                                float.TryParse(attMoveSpeed.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.moveSpeed);
                             }
                             var attDistance = node.Attribute("distance");
                             if (attDistance != null)
                             {
-                                float.TryParse(attDistance.Value, out data.distance);
+                                float.TryParse(attDistance.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.distance);
                             }
                             var attMin = node.Attribute("distanceMin");
                             if (attMin != null)
                             {
-                                float.TryParse(attMin.Value, out data.distanceMin);
+                                float.TryParse(attMin.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.distanceMin);
                             }
                             var attMax = node.Attribute("distanceMax");
                             if (attMax != null)
                             {
-                                float.TryParse(attMax.Value, out data.distanceMax);
+                                float.TryParse(attMax.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.distanceMax);
                             }
                             var attPitchMin = node.Attribute("pitchMin");
                             if (attPitchMin != null)
                             {
-                                float.TryParse(attPitchMin.Value, out data.pitchMin);
+                                float.TryParse(attPitchMin.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.pitchMin);
                             }
                             var attPitchMax = node.Attribute("pitchMax");
                             if (attPitchMax != null)
                             {
-                                float.TryParse(attPitchMax.Value, out data.pitchMax);
+                                float.TryParse(attPitchMax.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out data.pitchMax);
                             }
                             show3dAction.data.datas.Add(data);
                         }

@@ -12,6 +12,7 @@ public class HighLightFlashItem : MonoBehaviour
     {
         high = GetComponent<HighlightEffect>();
         high.outline = 0.01f;
+        dotw?.Kill();
         dotw = DOTween.To(() => high.outline, v => high.outline = v, 1, time).SetEase(Ease.OutFlash)
             .SetLoops(count, LoopType.Yoyo).OnComplete(() =>
             {

@@ -252,6 +252,7 @@ public class WebGLDownLoadFile : MonoSingleton<WebGLDownLoadFile>
         {
             DownloadDocx(request.downloadHandler.data, json);
         }
+        request.Dispose();
     }
 
     public void DownloadDocx(byte[] bytes, string reportjson)

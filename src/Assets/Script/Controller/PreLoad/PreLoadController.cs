@@ -5,5 +5,11 @@ public class PreLoadController : MonoSingleton<PreLoadController>
 {
     public PreLoadController() { }
 
-    public ResLoader resLoader { get { return ResLoader.Allocate(); } }
+    public ResLoader resLoader { get; } = ResLoader.Allocate();
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        resLoader.Recycle2Cache();
+    }
 }

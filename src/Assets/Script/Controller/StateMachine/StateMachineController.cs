@@ -30,6 +30,10 @@ public class StateMachineController : MonoSingleton<StateMachineController>
     private void OnQuit(OnModuleQuit quit)
     {
         isRun = false;
+        foreach (var item in FSMDitc)
+        {
+            (item.Value.fsm.CurrentState as VfState)?.enterAct?.Deinit();
+        }
         FSMDitc.Clear();
     }
 
@@ -56,12 +60,13 @@ public class StateMachineController : MonoSingleton<StateMachineController>
                 vfState.OnEnter(() =>
                 {
                     vfState.enterAct = ActionHelper.GetActionAndSub(state.Value.Enter?.Action);
-                    vfState.enterAct?.Start(this);
+                    vfState.enterAct?.Start(this, () => vfState.enterAct = null);
                 }).OnExit(() =>
                 {
                     vfState.enterAct?.Deinit();
+                    vfState.exitAct?.Deinit();
                     vfState.exitAct = ActionHelper.GetActionAndSub(state.Value.Exit?.Action);
-                    vfState.exitAct?.Start(this);
+                    vfState.exitAct?.Start(this, () => vfState.exitAct = null);
                 });
                 fsm.AddState(state.Key, vfState);
             }
