@@ -91,6 +91,9 @@ public class SceneTests
         Lab.Do("wait 0.9");
         Assert.Equal(1, fired);
         Assert.False(effect.highlighted);
+        ActionHelper.GetActionAndSub(XMLTool.XmlParser.ParseAction(System.Xml.Linq.XElement.Parse("<Action type='HighLightFlash' value='Lab/Beaker' isHigh='false' />"))).Start(Go("Lab"));
+        Lab.Do("wait 0.1");
+        Assert.DoesNotContain(Lab.Logs, l => l.Contains("NullReferenceException"));
     }
 
     [Fact]

@@ -32,6 +32,9 @@ public class HighLightFlashItem : MonoBehaviour
             dotw = null;
         }
 
-        high.highlighted = false;
+        if (high != null)
+        {
+            high.highlighted = false;
+        }
     }
 }
