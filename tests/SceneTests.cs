@@ -74,6 +74,8 @@ public class SceneTests
         Assert.True(effect.outlineIndependent);
         Lab.Do("touch Lab/Beaker");
         Assert.False(effect.highlighted);
+        Lab.Do("click UIOperationList/StepContent/14");
+        Assert.Equal(Color.green, Go("Lab/Tube").GetComponent<HighlightEffect>().outlineColor);
     }
 
     [Fact]
@@ -89,6 +91,10 @@ public class SceneTests
         Lab.Do("wait 0.9");
         Assert.Equal(1, fired);
         Assert.False(effect.highlighted);
+        Lab.Do("click UIOperationList/StepContent/15", "wait 2.5");
+        effect = Go("Lab/Beaker").GetComponent<HighlightEffect>();
+        Assert.True(effect.highlighted);
+        Assert.Equal(Color.green, effect.outlineColor);
     }
 
     [Fact]
@@ -154,6 +160,8 @@ public class SceneTests
         Assert.Equal(1, fired);
         Assert.Equal(1.5, door.evaluatedTime, 3);
         Assert.NotEqual(PlayState.Playing, door.state);
+        Lab.Do("click UIOperationList/StepContent/16");
+        Assert.Equal(PlayState.Playing, door.state);
     }
 
     [Fact]

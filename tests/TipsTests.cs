@@ -153,6 +153,8 @@ public class TipsTests
         Lab.Do("click UIOperationList/StepContent/9");
         Assert.Null(AudioKit.MusicPlayer);
         Assert.Contains(9, finished);
+        Lab.Do("click UIOperationList/StepContent/10");
+        Assert.Contains(10, finished);
     }
 
     [Fact]

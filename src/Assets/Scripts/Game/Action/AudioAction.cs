@@ -40,9 +40,15 @@ namespace QFramework
             action.path = path;
             action.audioType = audioType;
             bool.TryParse(loop, out action.loop);
-            bool.TryParse(waitFinished, out action.waitFinished);
+            if (!bool.TryParse(waitFinished, out action.waitFinished))
+            {
+                action.waitFinished = true;
+            }
             action.OnFinished = OnFinished;
-            bool.TryParse(isPlay, out action.isPlay);
+            if (!bool.TryParse(isPlay, out action.isPlay))
+            {
+                action.isPlay = true;
+            }
             if(string.IsNullOrEmpty(volume))
             {
                 action.volume = AudioKit.Settings.MusicVolume.Value;
@@ -114,6 +120,10 @@ namespace QFramework
                         //音量：未给出时取设置里的音量
                         (audioType == "Music" ? AudioKit.MusicPlayer : audioType == "Voice" ? AudioKit.VoicePlayer : null)?.SetVolume(volume);
                     }
+                    else
+                    {
+                        this.Finish();
+                    }
                 });
                 loader.LoadAsync();
             }
@@ -174,6 +184,7 @@ namespace QFramework
             OnFinished = null;
             Deinited = true;
             loader?.Recycle2Cache();
+            loader = null;
             mPool.Recycle(this);
         }
 

@@ -36,6 +36,8 @@ namespace QFramework
             action.Deinited = false;
             action.Reset();
             action.path = path;
+            action.color = Color.green;
+            action.isHigh = true;
             if (datas.ContainsKey("color"))
             {
                 action.color = Utility.ToColor(datas["color"]);

@@ -39,6 +39,8 @@ namespace QFramework
             action.Deinited = false;
             action.Reset();
             action.path = path;
+            action.color = Color.green;
+            action.isHigh = true;
             if (datas.ContainsKey("color"))
             {
                 action.color = Utility.ToColor(datas["color"]);
@@ -103,8 +105,14 @@ namespace QFramework
                     }
                     float _time = 1;
                     int _count = -1;
-                    float.TryParse(time, out _time);
-                    int.TryParse(count, out _count);
+                    if (!float.TryParse(time, out _time))
+                    {
+                        _time = 1;
+                    }
+                    if (!int.TryParse(count, out _count))
+                    {
+                        _count = -1;
+                    }
                     hli.Init(_time,_count,finishedEvent);
                 }
                 else

@@ -86,7 +86,10 @@ public class ShowAction : IAction
         else
         {
             bool flag = true;
-            bool.TryParse(isShow, out flag);
+            if (!bool.TryParse(isShow, out flag))
+            {
+                flag = true;
+            }
             if (string.IsNullOrEmpty(isRoot))
             {
                 obj.SetActive(flag);

@@ -100,10 +100,14 @@ public class TimeLineAction : IAction
         if (obj == null)
         {
             Debug.LogError("没有找到物体 :" + path);
+            this.Finish();
             return;
         }
         bool flag = true;
-        bool.TryParse(isShow, out flag);
+        if (!bool.TryParse(isShow, out flag))
+        {
+            flag = true;
+        }
         play = obj.GetComponent<PlayableDirector>();
         if (flag)
         {
@@ -139,7 +143,7 @@ public class TimeLineAction : IAction
             }
             bool wait = true;
             bool.TryParse(isWait, out wait);
-            if (!wait)
+            if (!wait && this.Status != ActionStatus.Finished)
             {
                 Finished();
             }
