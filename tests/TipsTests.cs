@@ -160,6 +160,15 @@ public class TipsTests
         Assert.Contains(9, finished);
         Lab.Do("click UIOperationList/StepContent/10");
         Assert.Contains(10, finished);
+        foreach (var step in new[] { 11, 10, 11 }) // 声音未完时离开又回来：旧声音的结束不结束新的一次
+        {
+            EventSystem.current.Click(Lab.Find($"UIOperationList/StepContent/{step}"));
+            PlayerLoop.Run(0.05f);
+        }
+        PlayerLoop.Run(0.2f);
+        Assert.DoesNotContain(11, finished);
+        Lab.Do("wait 0.2");
+        Assert.Contains(11, finished);
     }
 
     [Fact]

@@ -69,6 +69,8 @@ namespace QFramework
         {
             if (isPlay)
             {
+                // 播放中被回收又被申请时 ActionID 会变：旧声音的结束不再结束新的这次使用
+                var id = ActionID;
                 loader = ResLoader.Allocate();
                 string temp = Global.audioPath + path;
                 loader.Add2Load(temp.ToLocalAudioResName(), (bool success, IRes res) =>
@@ -81,7 +83,7 @@ namespace QFramework
                             case "Music":
                                 if (waitFinished)
                                 {
-                                    AudioKit.PlayMusic(clip, loop, null, OnPlayFinished);
+                                    AudioKit.PlayMusic(clip, loop, null, () => { if (ActionID == id) OnPlayFinished(); });
                                 }
                                 else
                                 {
@@ -93,7 +95,7 @@ namespace QFramework
                             case "Voice":
                                 if (waitFinished)
                                 {
-                                    AudioKit.PlayVoice(clip, loop, null, OnPlayFinished);
+                                    AudioKit.PlayVoice(clip, loop, null, () => { if (ActionID == id) OnPlayFinished(); });
                                 }
                                 else
                                 {
@@ -105,7 +107,7 @@ namespace QFramework
                             case "Sound":
                                 if (waitFinished)
                                 {
-                                    AudioKit.PlaySound(clip,loop, OnSoundPlayFinished)?.SetVolume(volume);
+                                    AudioKit.PlaySound(clip,loop, p => { if (ActionID == id) OnSoundPlayFinished(p); })?.SetVolume(volume);
                                 }
                                 else
                                 {
