@@ -85,8 +85,8 @@ namespace QFramework
                 uIData.isOn = datas["isOn"];
             }
 
-            float.TryParse(datas.ContainsKey("nearTime") ? datas["nearTime"] : "0", out uIData.nearTime);
-            float.TryParse(datas.ContainsKey("normalTime") ? datas["normalTime"] : "0", out uIData.normalTime);
+            float.TryParse(datas.GetValueOrDefault("nearTime"), out uIData.nearTime);
+            float.TryParse(datas.GetValueOrDefault("normalTime"), out uIData.normalTime);
 
             UIKit.OpenPanelAsync<UICameraSwitch>(level: UILevel.Bg1, uiData: uIData).ToAction().StartGlobal(() =>
             {
