@@ -71,9 +71,12 @@ public class SkinnedBakeAction : IAction
         }
         else
         {
-            Mesh m = new Mesh();
+            MeshCollider collider = obj.GetComponent<MeshCollider>();
+            if (collider.sharedMesh != null && collider.sharedMesh.name == "SkinnedBake")
+                Object.Destroy(collider.sharedMesh);
+            Mesh m = new Mesh { name = "SkinnedBake" };
             obj.GetComponent<SkinnedMeshRenderer>().BakeMesh(m);
-            obj.GetComponent<MeshCollider>().sharedMesh = m;
+            collider.sharedMesh = m;
         }
         this.Finish();
     }
