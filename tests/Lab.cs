@@ -18,7 +18,7 @@ public static class Lab
 
     static Lab()
     {
-        Root = Path.GetFullPath(typeof(Lab).Assembly.GetCustomAttributes<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "ProjectRoot").Value);
+        Root = Path.GetFullPath(typeof(Lab).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "ProjectRoot").Value);
         Application.dataPath = Path.Combine(Root, "Assets");
         Application.logMessageReceived += (text, _, _) => Logs.Add(text);
     }
@@ -28,7 +28,7 @@ public static class Lab
     {
         foreach (var root in GameObject.AllRoots()) UnityEngine.Object.DestroyImmediate(root);
         foreach (var events in new object[] { TypeEventSystem.Global, StringEventSystem.Global })
-            foreach (var f in events.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+            foreach (var f in events.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                 (f.GetValue(events) as IDictionary)?.Clear();
         Logs.Clear();
         Global.appXmlPath = appXml == null ? Path.Combine(Root, "Data", "App.xml") : Path.Combine(Root, "tests", "Data", appXml);

@@ -536,43 +536,43 @@ namespace XMLTool
                     break;
                 case "CameraSwitch":
                     {
-                        var copyAction = new DictionaryAction();
+                        var cameraSwitchAction = new DictionaryAction();
 
                         var attNearDevice = action.Attribute("nearDevice");
                         if (attNearDevice != null)
                         {
-                            copyAction.args.Add("nearDevice", attNearDevice.Value);
+                            cameraSwitchAction.args.Add("nearDevice", attNearDevice.Value);
                         }
                         else
                         {
                             var attNearPos = action.Attribute("nearPos");
                             if (attNearPos != null)
                             {
-                                copyAction.args.Add("nearPos", attNearPos.Value);
+                                cameraSwitchAction.args.Add("nearPos", attNearPos.Value);
                             }
                             var attNearRot = action.Attribute("nearRot");
                             if (attNearRot != null)
                             {
-                                copyAction.args.Add("nearRot", attNearRot.Value);
+                                cameraSwitchAction.args.Add("nearRot", attNearRot.Value);
                             }
                         }
 
                         var attNormalDevice = action.Attribute("normalDevice");
                         if (attNormalDevice != null)
                         {
-                            copyAction.args.Add("normalDevice", attNormalDevice.Value);
+                            cameraSwitchAction.args.Add("normalDevice", attNormalDevice.Value);
                         }
                         else
                         {
                             var attNormalPos = action.Attribute("normalPos");
                             if (attNormalPos != null)
                             {
-                                copyAction.args.Add("normalPos", attNormalPos.Value);
+                                cameraSwitchAction.args.Add("normalPos", attNormalPos.Value);
                             }
                             var attNormalRot = action.Attribute("normalRot");
                             if (attNormalRot != null)
                             {
-                                copyAction.args.Add("normalRot", attNormalRot.Value);
+                                cameraSwitchAction.args.Add("normalRot", attNormalRot.Value);
                             }
                         }
 
@@ -580,29 +580,29 @@ namespace XMLTool
                         var attNearTime = action.Attribute("nearTime");
                         if (attNearTime != null)
                         {
-                            copyAction.args.Add("nearTime", attNearTime.Value);
+                            cameraSwitchAction.args.Add("nearTime", attNearTime.Value);
                         }
                         else
                         {
-                            copyAction.args.Add("nearTime", "0");
+                            cameraSwitchAction.args.Add("nearTime", "0");
                         }
 
                         var attNormalTime = action.Attribute("normalTime");
                         if (attNormalTime != null)
                         {
-                            copyAction.args.Add("normalTime", attNormalTime.Value);
+                            cameraSwitchAction.args.Add("normalTime", attNormalTime.Value);
                         }
                         else
                         {
-                            copyAction.args.Add("normalTime", "0");
+                            cameraSwitchAction.args.Add("normalTime", "0");
                         }
 
                         var attIsOn = action.Attribute("isOn");
                         if (attIsOn != null)
                         {
-                            copyAction.args.Add("isOn", attIsOn.Value);
+                            cameraSwitchAction.args.Add("isOn", attIsOn.Value);
                         }
-                        actionNode = copyAction;
+                        actionNode = cameraSwitchAction;
                     }
                     break;
                 case "CameraLock":
@@ -789,10 +789,10 @@ namespace XMLTool
                             highAction.args.Add("isIndependent", attIdependent.Value);
                         }
 
-                        var attSpeed = action.Attribute("time");
-                        if(attSpeed != null)
+                        var attTime = action.Attribute("time");
+                        if(attTime != null)
                         {
-                            highAction.args.Add("time", attSpeed.Value);
+                            highAction.args.Add("time", attTime.Value);
                         }
 
                         var attCount = action.Attribute("count");
@@ -927,10 +927,10 @@ namespace XMLTool
                         {
                             resultTipAction.args.Add("isRight", attRight.Value);
                         }
-                        var attBtns = action.Attribute("finishedEvent");
-                        if (attBtns != null)
+                        var attFinishedEvent = action.Attribute("finishedEvent");
+                        if (attFinishedEvent != null)
                         {
-                            resultTipAction.args.Add("finishedEvent", attBtns.Value);
+                            resultTipAction.args.Add("finishedEvent", attFinishedEvent.Value);
                         }
                         var attAutoHide = action.Attribute("autoHide");
                         if (attAutoHide != null)
@@ -1375,19 +1375,19 @@ namespace XMLTool
                     }
                     break;
                 case "ObjClickLong":
-                    var conditionNode1 = new DictionaryCondition();
+                    var longClickCondition = new DictionaryCondition();
 
                     var attDeviceName = action.Attribute("deviceName");
                     if (attDeviceName != null)
                     {
-                        conditionNode1.args.Add("deviceName", attDeviceName.Value);
+                        longClickCondition.args.Add("deviceName", attDeviceName.Value);
                     }
                     var attTime = action.Attribute("time");
                     if (attTime != null)
                     {
-                        conditionNode1.args.Add("time", attTime.Value);
+                        longClickCondition.args.Add("time", attTime.Value);
                     }
-                    action_Condition = conditionNode1;
+                    action_Condition = longClickCondition;
                     break;
                 default:
                     action_Condition = new Condition();

@@ -237,7 +237,7 @@ public class Body3DController : MonoSingleton<Body3DController>
                 {
                     if (Camera.main != null)
                     {
-                        if (!Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit hit1))
+                        if (!Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit hit))
                         {
                             if (!selectIsGroup)
                             {

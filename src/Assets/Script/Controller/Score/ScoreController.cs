@@ -41,8 +41,7 @@ public class ScoreController : MonoSingleton<ScoreController>
 
     private void OnStart(OnModuleStart start)
     {
-        var data = moduleDict[Singleton<Global>.Instance.curModule.ModuleName];
-        var scoreDict = data.scoreDict;
+        var scoreDict = moduleDict[Singleton<Global>.Instance.curModule.ModuleName].scoreDict;
         scoreDict.Clear();
         foreach (var item in Singleton<Global>.Instance.curModule.score.scores)
         {
