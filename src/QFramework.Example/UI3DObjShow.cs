@@ -56,8 +56,8 @@ namespace QFramework.Example
 		        item.name = device.Name;
 		        item.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = device.Name;
 		        var icon = item.transform.Find("IconBg/Icon").GetComponent<Image>();
-		        var iconArr = Global.deviceIconsPath + device.Icon;
-		        loader.Add2Load(iconArr.ToNetImageResName(), (success, res) =>
+		        var iconPath = Global.deviceIconsPath + device.Icon;
+		        loader.Add2Load(iconPath.ToNetImageResName(), (success, res) =>
 		        {
 			        if (success) icon.sprite = (res.Asset as Texture2D).GetSprite();
 		        }, true);

@@ -41,11 +41,11 @@ namespace QFramework.Example
 				item.name = device.Name;
 				item.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = device.Name;
 				var icon = item.transform.Find("IconBg/Icon").GetComponent<Image>();
-				var iconArr = Global.deviceIconsPath + device.Icon;
+				var iconPath = Global.deviceIconsPath + device.Icon;
 				var right = icon.transform.Find("Right").gameObject;
 				var wrong = icon.transform.Find("Wrong").gameObject;
 				var select = icon.transform.Find("Selected").gameObject;
-				mResLoader.Add2Load(iconArr.ToNetImageResName(), (success, res) =>
+				mResLoader.Add2Load(iconPath.ToNetImageResName(), (success, res) =>
 				{
 					if (success) icon.sprite = (res.Asset as Texture2D).GetSprite();
 				}, true);

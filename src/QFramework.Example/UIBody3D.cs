@@ -32,8 +32,7 @@ namespace QFramework.Example
 			public string GetCurName()
 			{
 				if (index > bodys.Count - 1 || index < 0) return null;
-				var key = bodys[index];
-				return key;
+				return bodys[index];
 			}
 
 			public void Add()
@@ -224,10 +223,10 @@ namespace QFramework.Example
 					root = item
 				});
 				bodyListIndex[item.Name].bodys.Clear();
-				foreach (var child2 in item.subBody)
+				foreach (var subChild in item.subBody)
 				{
-					bodyListIndex[item.Name].bodys.Add(child2.Value.Name);
-					Utility.FindObj(child2.Value.Path)?.SetActive(false);
+					bodyListIndex[item.Name].bodys.Add(subChild.Value.Name);
+					Utility.FindObj(subChild.Value.Path)?.SetActive(false);
 				}
 
 				add.GetComponent<Button>().onClick.AddListener(() => { bodyListIndex[add.name]?.Add(); });

@@ -207,8 +207,7 @@ namespace QFramework.Example
                 if (op.freeStep)
                 {
                     subBtn.transform.parent.gameObject.SetActive(true);
-                    var r = int.Parse(subBtn.name);
-                    TypeEventSystem.Global.Send<OperationController.StepExecute>(new OperationController.StepExecute() { index = r });
+                    TypeEventSystem.Global.Send<OperationController.StepExecute>(new OperationController.StepExecute() { index = int.Parse(subBtn.name) });
                 }
 
 

@@ -1,5 +1,5 @@
 // UIShowAction（全局命名空间）直接写 CustomUIMap.typeDict，而 CustomUIMap 在 XMLTool 命名空间里：
-// 用一个全局别名接上，不改动那两个文件。
+// 用一个全局别名接上。
 global using CustomUIMap = XMLTool.CustomUIMap;
 
 using System;

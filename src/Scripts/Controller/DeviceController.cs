@@ -18,12 +18,12 @@ public class DeviceItem : MonoBehaviour
         this.device = device;
         if (!string.IsNullOrEmpty(device.HighColor))
         {
-            var value = gameObject.GetOrAddComponent<HighlightEffect>();
+            var highlight = gameObject.GetOrAddComponent<HighlightEffect>();
             var trigger = gameObject.GetOrAddComponent<HighlightTrigger>();
-            value.outlineColor = Utility.ToColor(device.HighColor);
+            highlight.outlineColor = Utility.ToColor(device.HighColor);
             StringEventSystem.Global.Register<string[]>(Global.HighLightTrigger, OnHighLightTriggerEvent);
             TypeEventSystem.Global.Register<OperationController.StepStatusOnChange>(OnStepChanged);
-            value.constantWidth = false;
+            highlight.constantWidth = false;
             UIRoot.Instance.transform.Find("ZMouse").GetComponent<ZPointer>().OnObjectEntered
                 .AddListener(OnObjEnter);
             UIRoot.Instance.transform.Find("ZStylus").GetComponent<ZPointer>().OnObjectEntered
@@ -76,10 +76,10 @@ public class DeviceItem : MonoBehaviour
 
     private void OnStepChanged(OperationController.StepStatusOnChange change)
     {
-        var value = gameObject.GetComponent<HighlightEffect>();
-        if (value != null)
+        var highlight = gameObject.GetComponent<HighlightEffect>();
+        if (highlight != null)
         {
-            value.highlighted = false;
+            highlight.highlighted = false;
         }
     }
 
@@ -119,10 +119,10 @@ public class DeviceItem : MonoBehaviour
 
     private void OnMouseUpAsButton()
     {
-        var value = gameObject.GetComponent<HighlightEffect>();
-        if (value != null)
+        var highlight = gameObject.GetComponent<HighlightEffect>();
+        if (highlight != null)
         {
-            value.highlighted = false;
+            highlight.highlighted = false;
         }
     }
 }

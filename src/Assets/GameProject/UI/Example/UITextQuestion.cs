@@ -72,20 +72,20 @@ namespace QFramework.Example
 				GameObject item = GameObject.Instantiate(OptionPrefab.gameObject, OptionContent.transform);
                 item.transform.Find("Label").GetComponent<TextMeshProUGUI>().text = text;
                 item.name = (i + 1).ToString();
-				bool isMul = false;
+				bool isSingle = false;
                 switch (mData.OptionType)
 				{
                     case 0:
-						isMul = (mData.answers.Count == 1);
+						isSingle = (mData.answers.Count == 1);
 						break;
 					case 1:
-						isMul = true;
+						isSingle = true;
 						break;
 					case 2:
-						isMul = false;
+						isSingle = false;
 						break;
 				}
-				if (isMul)
+				if (isSingle)
 				{
                     item.GetComponent<Toggle>().group = OptionContent.GetComponent<ToggleGroup>();
                 }

@@ -48,7 +48,7 @@ namespace QFramework
             data.imgPath = datas.ContainsKey("path") ? datas["path"] : string.Empty;
             if(datas.ContainsKey("size"))
             {
-                data.size = (Vector2)Utility.GetVector2FromStrArray(datas["size"]);
+                data.size = Utility.GetVector2FromStrArray(datas["size"]);
             }
             if(datas.ContainsKey("isDrag"))
             {
@@ -56,7 +56,7 @@ namespace QFramework
             }
             if (datas.ContainsKey("position"))
             {
-                data.position = (Vector2)Utility.GetVector2FromStrArray(datas["position"]);
+                data.position = Utility.GetVector2FromStrArray(datas["position"]);
             }
 
             UIKit.OpenPanelAsync<UIImageTip>(level: UILevel.Common, uiData: data).ToAction().StartGlobal(() => 

@@ -76,7 +76,7 @@ public class TimeLineAction : IAction
         if (curEndFrame != -1 && play.time * fps >= curEndFrame)
         {
             play.Stop();
-            play.time = curEndFrame / 24f;
+            play.time = curEndFrame / fps;
             play.Evaluate();
         }
         if (play.state != PlayState.Playing)
@@ -111,16 +111,16 @@ public class TimeLineAction : IAction
         play = obj.GetComponent<PlayableDirector>();
         if (flag)
         {
-            float f = 0;
+            float startFrame = 0;
             if (!string.IsNullOrEmpty(frame))
             {
-                float.TryParse(frame, out f);
+                float.TryParse(frame, out startFrame);
             }
-            play.time = f / fps;
-            float s = 1;
-            if (!float.TryParse(speed, out s))
+            play.time = startFrame / fps;
+            float playSpeed = 1;
+            if (!float.TryParse(speed, out playSpeed))
             {
-                s = 1;
+                playSpeed = 1;
             }
             if (!string.IsNullOrEmpty(endFrame))
             {
@@ -130,15 +130,15 @@ public class TimeLineAction : IAction
             {
                 play.RebuildGraph();
             }
-            if (f == curEndFrame)
+            if (startFrame == curEndFrame)
             {
-                play.time = curEndFrame / 24f;
+                play.time = curEndFrame / fps;
                 play.Evaluate();
                 Finished();
             }
             else
             {
-                play.playableGraph.GetRootPlayable(0).SetSpeed(s);
+                play.playableGraph.GetRootPlayable(0).SetSpeed(playSpeed);
                 play.Play();
             }
             bool wait = true;

@@ -88,8 +88,7 @@ public class TimeTipAction : IAction
             float value = 0;
             float.TryParse(ss[0], out time);
             float.TryParse(ss[1], out value);
-            var v = new UITimeTipData.ValueItem(time, value);
-            data.values.Add(v);
+            data.values.Add(new UITimeTipData.ValueItem(time, value));
         }
         UIKit.OpenPanelAsync<UITimeTip>(UILevel.PopUI, data).ToAction().StartGlobal(() =>
         {

@@ -38,8 +38,7 @@ namespace QFramework.Example
 
 		public void Set(string txt)
 		{
-			var p = System.Text.RegularExpressions.Regex.Replace(txt, @"\\n", "\n");
-			Label.text = p;
+			Label.text = System.Text.RegularExpressions.Regex.Replace(txt, @"\\n", "\n");
 		}
 
 		public void Active(bool active)

@@ -270,10 +270,10 @@ namespace QFramework.Example
 
 		public void SetupCameraStack(Camera subCamera, Camera baseCamera)
 		{
-			var overlayCameraData = baseCamera.GetUniversalAdditionalCameraData();
-			if (!overlayCameraData.cameraStack.Contains(subCamera))
+			var baseCameraData = baseCamera.GetUniversalAdditionalCameraData();
+			if (!baseCameraData.cameraStack.Contains(subCamera))
 			{
-				overlayCameraData.cameraStack.Add(subCamera);
+				baseCameraData.cameraStack.Add(subCamera);
 			}
 		}
 
