@@ -49,9 +49,9 @@ namespace QFramework.Example
 	        FreeCameraController.instance.SetLock(false, false);
 	        Show3DCamera.instance.gameObject.SetActive(true);
 	        Content.RemoveAllChildren();
-	        foreach (var i in mData.datas)
+	        foreach (var objData in mData.datas)
 	        {
-		        var device = MonoSingleton<DeviceController>.Instance.GetDevice(i.deviceName);
+		        var device = MonoSingleton<DeviceController>.Instance.GetDevice(objData.deviceName);
 		        var item = Instantiate(ItemPrefab.gameObject, Content);
 		        item.name = device.Name;
 		        item.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = device.Name;
@@ -67,13 +67,13 @@ namespace QFramework.Example
 			        if (isOn)
 			        {
 				        curObj = Instantiate(MonoSingleton<DeviceController>.Instance
-					        .GetDeviceObj(i.deviceName));
-				        curObj.transform.position = i.position;
-				        curObj.transform.localScale = i.scale;
-				        curObj.transform.eulerAngles = i.rotate;
+					        .GetDeviceObj(objData.deviceName));
+				        curObj.transform.position = objData.position;
+				        curObj.transform.localScale = objData.scale;
+				        curObj.transform.eulerAngles = objData.rotate;
 				        curObj.gameObject.SetActive(true);
-				        Show3DCamera.instance.Set(curObj.transform, i.rotateSpeed, i.moveSpeed, i.distance,
-					        i.pitchMin, i.pitchMax, i.distanceMin, i.distanceMax, rawImg, true);
+				        Show3DCamera.instance.Set(curObj.transform, objData.rotateSpeed, objData.moveSpeed, objData.distance,
+					        objData.pitchMin, objData.pitchMax, objData.distanceMin, objData.distanceMax, rawImg, true);
 			        }
 			        else
 			        {

@@ -164,9 +164,9 @@ namespace QFramework.Example
 			HideSelf(false);
 		}
 
-		public void HideSelf(bool isTrue)
+		public void HideSelf(bool hide)
 		{
-			if (isTrue)
+			if (hide)
 			{
 				HideAll.GetComponent<DOTweenAnimation>().DORestart();
 			}
@@ -175,8 +175,8 @@ namespace QFramework.Example
 				HideAll.GetComponent<DOTweenAnimation>().DOPlayBackwards();
 			}
 
-			HideAll.isOn = isTrue;
-			CloseBtn.gameObject.SetActive(!isTrue);
+			HideAll.isOn = hide;
+			CloseBtn.gameObject.SetActive(!hide);
 		}
 
 

@@ -384,76 +384,76 @@ namespace XMLTool
                     break;
                 case "TextQuestion"://UI选择题
                     {
-                        DictionaryAction clickAction = new DictionaryAction();
+                        DictionaryAction textQuestionAction = new DictionaryAction();
                         var attTitle = action.Attribute("title");
                         if (attTitle != null)
                         {
-                            clickAction.args.Add("title", attTitle.Value);
+                            textQuestionAction.args.Add("title", attTitle.Value);
                         }
                         var attOptions = action.Attribute("options");
                         if (attOptions != null)
                         {
-                            clickAction.args.Add("options", attOptions.Value);
+                            textQuestionAction.args.Add("options", attOptions.Value);
                         }
                         var attAnswers = action.Attribute("answers");
                         if (attAnswers != null)
                         {
-                            clickAction.args.Add("answers", attAnswers.Value);
+                            textQuestionAction.args.Add("answers", attAnswers.Value);
                         }
                         var attBtns = action.Attribute("btns");
                         if (attBtns != null)
                         {
-                            clickAction.args.Add("btns", attBtns.Value);
+                            textQuestionAction.args.Add("btns", attBtns.Value);
                         }
 
                         var attWait = action.Attribute("wait");
                         if (attWait != null)
                         {
-                            clickAction.args.Add("wait", attWait.Value);
+                            textQuestionAction.args.Add("wait", attWait.Value);
                         }
                         var attShowAnswer = action.Attribute("showAnswer");
                         if (attShowAnswer != null)
                         {
-                            clickAction.args.Add("showAnswer", attShowAnswer.Value);
+                            textQuestionAction.args.Add("showAnswer", attShowAnswer.Value);
                         }
 
                         var attRightScore = action.Attribute("rightScore");
                         if (attRightScore != null)
                         {
-                            clickAction.args.Add("rightScore", attRightScore.Value);
+                            textQuestionAction.args.Add("rightScore", attRightScore.Value);
                         }
                         var attWrongScore = action.Attribute("wrongScore");
                         if (attWrongScore != null)
                         {
-                            clickAction.args.Add("errorScore", attWrongScore.Value);
+                            textQuestionAction.args.Add("errorScore", attWrongScore.Value);
                         }
                         var attScoreName = action.Attribute("scoreName");
                         if (attScoreName != null)
                         {
-                            clickAction.args.Add("scoreName", attScoreName.Value);
+                            textQuestionAction.args.Add("scoreName", attScoreName.Value);
                         }
                         var attAbsolutely = action.Attribute("absolutely");
                         if (attAbsolutely != null)
                         {
-                            clickAction.args.Add("absolutely", attAbsolutely.Value);
+                            textQuestionAction.args.Add("absolutely", attAbsolutely.Value);
                         }
                         var attFormat = action.Attribute("format");
                         if (attFormat != null)
                         {
-                            clickAction.args.Add("format", attFormat.Value);
+                            textQuestionAction.args.Add("format", attFormat.Value);
                         }
                         var attFinishedEvent = action.Attribute("finishedEvent");
                         if (attFinishedEvent != null)
                         {
-                            clickAction.args.Add("finishedEvent", attFinishedEvent.Value);
+                            textQuestionAction.args.Add("finishedEvent", attFinishedEvent.Value);
                         }
                         var attOptionType = action.Attribute("optionType");
                         if (attOptionType != null)
                         {
-                            clickAction.args.Add("optionType", attOptionType.Value);
+                            textQuestionAction.args.Add("optionType", attOptionType.Value);
                         }
 
-                        actionNode = clickAction;
+                        actionNode = textQuestionAction;
                     }
                     break;
                 case "UIShow":
@@ -625,61 +625,61 @@ namespace XMLTool
                 case "TipWindow":
                 case "TextTip":
                     {
-                        var uiTipTextData = new DictionaryAction();
+                        var tipAction = new DictionaryAction();
 
                         var attAudio = action.Attribute("audio");
                         if (attAudio != null)
                         {
-                            uiTipTextData.args.Add("audio", attAudio.Value);
+                            tipAction.args.Add("audio", attAudio.Value);
                         }
                         var attBtns = action.Attribute("btns");
                         if (attBtns != null)
                         {
-                            uiTipTextData.args.Add("btns", attBtns.Value);
+                            tipAction.args.Add("btns", attBtns.Value);
                         }
                         var attTitle = action.Attribute("title");
                         if (attTitle != null)
                         {
-                            uiTipTextData.args.Add("title", attTitle.Value);
+                            tipAction.args.Add("title", attTitle.Value);
                         }
                         var attAlpha = action.Attribute("alpha");
                         if (attAlpha != null)
                         {
-                            uiTipTextData.args.Add("alpha", attAlpha.Value);
+                            tipAction.args.Add("alpha", attAlpha.Value);
                         }
-                        actionNode = uiTipTextData;
+                        actionNode = tipAction;
                     }
                     break;
                 case "TextWindow":
                     {
-                        var uiTipTextData = new DictionaryAction();
+                        var textWindowAction = new DictionaryAction();
 
                         var attAudio = action.Attribute("audio");
                         if (attAudio != null)
                         {
-                            uiTipTextData.args.Add("audio", attAudio.Value);
+                            textWindowAction.args.Add("audio", attAudio.Value);
                         }
                         var attBtns = action.Attribute("btns");
                         if (attBtns != null)
                         {
-                            uiTipTextData.args.Add("btns", attBtns.Value);
+                            textWindowAction.args.Add("btns", attBtns.Value);
                         }
                         var attTitle = action.Attribute("title");
                         if (attTitle != null)
                         {
-                            uiTipTextData.args.Add("title", attTitle.Value);
+                            textWindowAction.args.Add("title", attTitle.Value);
                         }
                         var attScrollSpeed = action.Attribute("scrollSpeed");
                         if (attScrollSpeed != null)
                         {
-                            uiTipTextData.args.Add("scrollSpeed", attScrollSpeed.Value);
+                            textWindowAction.args.Add("scrollSpeed", attScrollSpeed.Value);
                         }
                         var position = action.Attribute("position");
                         if (position != null)
                         {
-                            uiTipTextData.args.Add("position", position.Value);
+                            textWindowAction.args.Add("position", position.Value);
                         }
-                        actionNode = uiTipTextData;
+                        actionNode = textWindowAction;
                     }
                     break;
                 case "Video":

@@ -61,9 +61,9 @@ namespace QFramework.Example
 			if (!string.IsNullOrEmpty(mData.audio))
 			{
 				string path = Global.audioPath + mData.audio;
-				loader.Add2Load(LocalAudioResUtil.ToLocalAudioResName(path), (x, res) =>
+				loader.Add2Load(LocalAudioResUtil.ToLocalAudioResName(path), (success, res) =>
 				{
-					if (x)
+					if (success)
 					{
 						AudioKit.PlayVoice(res.Asset.As<AudioClip>());
 					}

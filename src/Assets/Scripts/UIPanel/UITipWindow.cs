@@ -72,9 +72,9 @@ namespace QFramework.Example
 				string path = Global.audioPath + mData.audio;
 				loader?.Recycle2Cache();
 				loader = ResLoader.Allocate();
-				loader.Add2Load(LocalAudioResUtil.ToLocalAudioResName(path), (x, res) =>
+				loader.Add2Load(LocalAudioResUtil.ToLocalAudioResName(path), (success, res) =>
 				{
-					if (x)
+					if (success)
 					{
 						AudioKit.PlayVoice(res.Asset.As<AudioClip>());
 					}

@@ -105,9 +105,9 @@ namespace QFramework.Example
 				GameObject wrong = icon.transform.Find("Wrong").gameObject;
 				GameObject bg = icon.transform.Find("Selected").gameObject;
 
-				mResLoader.Add2Load(NetImageResUtil.ToNetImageResName(iconPath), (x, res) =>
+				mResLoader.Add2Load(NetImageResUtil.ToNetImageResName(iconPath), (success, res) =>
 				{
-					if (x)
+					if (success)
 					{
 						icon.sprite = (res.Asset as Texture2D).GetSprite();
 					}

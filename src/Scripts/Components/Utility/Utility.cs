@@ -231,22 +231,22 @@ public static class Utility
         {
             material.SetFloat("_Surface", 1);
             material.SetOverrideTag("RenderType", "Transparent");
-            material.SetFloat("_SrcBlend", 5);  //BlendMode.SrcAlpha
-            material.SetFloat("_DstBlend", 10); //BlendMode.OneMinusSrcAlpha
+            material.SetFloat("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
+            material.SetFloat("_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
             material.SetFloat("_ZWrite", 0);
             material.EnableKeyword("_SURFACE_TYPE_TRANSPARENT");
-            material.renderQueue = 3000;        //RenderQueue.Transparent
+            material.renderQueue = (int)UnityEngine.Rendering.RenderQueue.Transparent;
             color.a = 0.3f;
         }
         else
         {
             material.SetFloat("_Surface", 0);
             material.SetOverrideTag("RenderType", "Opaque");
-            material.SetFloat("_SrcBlend", 1);  //BlendMode.One
-            material.SetFloat("_DstBlend", 0);  //BlendMode.Zero
+            material.SetFloat("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.One);
+            material.SetFloat("_DstBlend", (int)UnityEngine.Rendering.BlendMode.Zero);
             material.SetFloat("_ZWrite", 1);
             material.DisableKeyword("_SURFACE_TYPE_TRANSPARENT");
-            material.renderQueue = 2000;        //RenderQueue.Geometry
+            material.renderQueue = (int)UnityEngine.Rendering.RenderQueue.Geometry;
             color.a = 1f;
         }
         material.color = color;

@@ -85,15 +85,15 @@ namespace QFramework.Example
         }
         public void OnBackClick()
         {
-            int num = 0;
+            int sameTypeCount = 0;
             foreach (var item in Global.Instance.appData.Modules)
             {
                 if (item.type == Global.Instance.curModule.type)
                 {
-                    num++;
+                    sameTypeCount++;
                 }
             }
-            if (num > 1)
+            if (sameTypeCount > 1)
             {
                 UITipWindowData data = new UITipWindowData();
                 data.txt = "是否退出当前模块？";

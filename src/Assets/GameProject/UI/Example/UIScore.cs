@@ -48,15 +48,15 @@ namespace QFramework.Example
             float sum = 0, value = 0;
             foreach (var item in MonoSingleton<ScoreController>.Instance.moduleDict)
             {
-                foreach (var item2 in item.Value.scoreDict)
+                foreach (var scoreItem in item.Value.scoreDict)
                 {
                     var go = GameObject.Instantiate(ItemPrefab.gameObject, Content);
-                    go.transform.Find("Step").GetComponent<TextMeshProUGUI>().text = item2.Value.step;
-                    go.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = item2.Value.name;
-                    go.transform.Find("Sum").GetComponent<TextMeshProUGUI>().text = item2.Value.sum;
-                    go.transform.Find("Score").GetComponent<TextMeshProUGUI>().text = item2.Value.value.ToString();
-                    sum += float.Parse(item2.Value.sum);
-                    value += item2.Value.value;
+                    go.transform.Find("Step").GetComponent<TextMeshProUGUI>().text = scoreItem.Value.step;
+                    go.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = scoreItem.Value.name;
+                    go.transform.Find("Sum").GetComponent<TextMeshProUGUI>().text = scoreItem.Value.sum;
+                    go.transform.Find("Score").GetComponent<TextMeshProUGUI>().text = scoreItem.Value.value.ToString();
+                    sum += float.Parse(scoreItem.Value.sum);
+                    value += scoreItem.Value.value;
                 }
             }
             Score.text = value.ToString();

@@ -167,12 +167,12 @@ public partial class OperationController : MonoSingleton<OperationController>
                 var sequence = ActionKit.Sequence();
                 if (index >= 0)
                 {
-                    int sum = index;
+                    int first = index;
                     if (curAction == null || curAction.Status == ActionStatus.Finished)
                     {
-                        sum ++;
+                        first ++;
                     }
-                    for (int i = sum; i < targetIndex; i++)
+                    for (int i = first; i < targetIndex; i++)
                     {
                         var action = ActionHelper.GetActionAndSub(steps[i].Finished);
                         TypeEventSystem.Global.Send<StepStatusOnChange>(new StepStatusOnChange() { curIndex = i, status = StepStatus.Finished });

@@ -85,20 +85,20 @@ public class ShowAction : IAction
         }
         else
         {
-            bool flag = true;
-            if (!bool.TryParse(isShow, out flag))
+            bool show = true;
+            if (!bool.TryParse(isShow, out show))
             {
-                flag = true;
+                show = true;
             }
             if (string.IsNullOrEmpty(isRoot))
             {
-                obj.SetActive(flag);
+                obj.SetActive(show);
             }
             else if (isRoot == "true")
             {
                 for (int i = 0; i < obj.transform.childCount; i++)
                 {
-                    obj.transform.GetChild(i).gameObject.SetActive(flag);
+                    obj.transform.GetChild(i).gameObject.SetActive(show);
                 }
             }
         }

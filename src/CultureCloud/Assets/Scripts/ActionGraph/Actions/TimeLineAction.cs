@@ -103,13 +103,13 @@ public class TimeLineAction : IAction
             this.Finish();
             return;
         }
-        bool flag = true;
-        if (!bool.TryParse(isShow, out flag))
+        bool show = true;
+        if (!bool.TryParse(isShow, out show))
         {
-            flag = true;
+            show = true;
         }
         play = obj.GetComponent<PlayableDirector>();
-        if (flag)
+        if (show)
         {
             float startFrame = 0;
             if (!string.IsNullOrEmpty(frame))

@@ -84,11 +84,11 @@ public class TimeTipAction : IAction
             {
                 continue;
             }
-            float time = 0;
-            float value = 0;
-            float.TryParse(ss[0], out time);
-            float.TryParse(ss[1], out value);
-            data.values.Add(new UITimeTipData.ValueItem(time, value));
+            float startValue = 0;
+            float endValue = 0;
+            float.TryParse(ss[0], out startValue);
+            float.TryParse(ss[1], out endValue);
+            data.values.Add(new UITimeTipData.ValueItem(startValue, endValue));
         }
         UIKit.OpenPanelAsync<UITimeTip>(UILevel.PopUI, data).ToAction().StartGlobal(() =>
         {
