@@ -101,7 +101,7 @@ namespace DG.Tweening
             {
                 case DOTweenAnimationType.Move:
                     return tr is RectTransform rt && !(useTargetAsV3 && endValueTransform != null)
-                        ? (Tween)rt.DOAnchorPos3D(v3, duration)
+                        ? rt.DOAnchorPos3D(v3, duration)
                         : tr.DOMove(v3, duration);
                 case DOTweenAnimationType.LocalMove: return tr.DOLocalMove(endValueV3, duration);
                 case DOTweenAnimationType.Rotate: return tr.DORotate(endValueV3, duration, optionalRotationMode);
@@ -111,8 +111,7 @@ namespace DG.Tweening
                 case DOTweenAnimationType.UIWidthHeight:
                     if (!(tr is RectTransform r)) return null;
                     var size = optionalBool0 ? new Vector2(endValueFloat, endValueFloat) : endValueV2;
-                    var ts = DOTween.Create(() => r.sizeDelta, x => r.sizeDelta = x, size, duration, Vector2Plugin.I);
-                    return ts;
+                    return DOTween.Create(() => r.sizeDelta, x => r.sizeDelta = x, size, duration, Vector2Plugin.I);
                 case DOTweenAnimationType.Color:
                     return ColorTween(go, endValueColor, false);
                 case DOTweenAnimationType.Fade:

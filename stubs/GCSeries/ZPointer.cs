@@ -18,8 +18,6 @@ namespace GCSeries.Core.Input
 
         [EngineState] GameObject hovered;
 
-        /// <summary>The object the pointer points at, or null.</summary>
-
         /// <summary>Host helper: the pointer moves onto target (null: onto nothing). Raises OnObjectExited
         /// for the object it leaves, then OnObjectEntered for the new one; nothing when it stays on the same object.</summary>
         public void Hover(GameObject target)

@@ -28,8 +28,6 @@ namespace QFramework
         protected virtual T GetValue() => mValue;
         protected virtual void SetValue(T newValue) => mValue = newValue;
 
-        /// <summary>Sets the value without telling the listeners.</summary>
-
         public IUnRegister Register(Action<T> onValueChanged)
         {
             if (onValueChanged == null) return new CustomUnRegister(null);

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.EventSystems: UIBehaviour, EventSystem (current, selection, IsPointerOverGameObject),
 // BaseEventData/PointerEventData, the pointer/drag/select handler interfaces, ExecuteEvents (delivery to a
-// GameObject's handlers, as Unity does it) and EventTrigger. No UI raycasting: the host says which object the
+// GameObject's handlers, as Unity does it) and EventTriggerType. No UI raycasting: the host says which object the
 // pointer is on through EventSystem.current.Hover / PointerDown / PointerUp / Click / DragBy / Scroll.
 using System;
 using System.Collections.Generic;

@@ -21,7 +21,7 @@ namespace UnityEngine.SceneManagement
         internal const int DontDestroyHandle = -1;
         static int nextHandle = 1;
         internal static int ActiveHandle { get; private set; } = 1;
-        static readonly Dictionary<int, string> names = new Dictionary<int, string> { { 1, "Main" }, { -1, "DontDestroyOnLoad" } };
+        static readonly Dictionary<int, string> names = new Dictionary<int, string> { { 1, "Main" }, { DontDestroyHandle, "DontDestroyOnLoad" } };
         static readonly List<(string name, AsyncOperation op)> pending = new List<(string, AsyncOperation)>();
 
         public static event System.Action<Scene, LoadSceneMode> sceneLoaded;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's graphics: Graphic, MaskableGraphic, Image, RawImage, Text, Mask, RectMask2D.
+// Stand-in for UnityEngine.UI's graphics: Graphic, MaskableGraphic, Image, RawImage, Text, Mask.
 // Nothing is drawn: they hold colour, sprite/texture, fill and the other values the code sets and reads.
 using System;
 using UnityEngine.EventSystems;

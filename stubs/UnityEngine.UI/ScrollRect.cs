@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.UI's ScrollRect and the layout components (LayoutGroup and its kinds,
-// ContentSizeFitter, LayoutElement, LayoutRebuilder), CanvasScaler and GraphicRaycaster. No layout is
+// Stand-in for UnityEngine.UI's ScrollRect and the layout groups (LayoutGroup and its kinds). No layout is
 // computed here: they hold their settings; a ScrollRect holds its normalized position and raises onValueChanged.
 using System;
 using UnityEngine.Events;

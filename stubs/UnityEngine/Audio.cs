@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioClip / AudioSource / AudioListener: a clip is a name and a length
+// Stand-in for UnityEngine.AudioClip / AudioSource: a clip is a name and a length
 // (samples / frequency); a source "plays" its clip for that length over frames, nothing is heard.
 using System;
 

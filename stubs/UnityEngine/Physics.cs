@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's physics as far as the project needs it: colliders as boxes (BoxCollider's
-// center/size, a MeshCollider's mesh bounds, a sphere), Physics.Raycast against the active ones, RaycastHit,
+// center/size, a MeshCollider's mesh bounds), Physics.Raycast against the active ones, RaycastHit,
 // LayerMask, CharacterController.Move and a plain Rigidbody. No simulation runs.
 using System;
 using System.Collections.Generic;
@@ -183,11 +183,11 @@ namespace UnityEngine
 
         /// <summary>Every hit of the ray on active, enabled colliders of the given layers, nearest first.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             var hits = new List<RaycastHit>();
             if (ray.direction.sqrMagnitude < 1e-12f) return hits.ToArray();
-            bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
             foreach (var c in Object.FindObjectsOfType<Collider>())
             {
                 if (!c.enabled || !c.Raycastable || (c.isTrigger && !triggers)) continue;

@@ -200,8 +200,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Unity's ImageConversion extension methods.</summary>
-
     public class RenderTexture : Texture
     {
         RenderTexture() : this(256, 256, 0) { }
@@ -283,8 +281,7 @@ namespace UnityEngine
         [EngineState] bool ownMesh;
         internal static Mesh Copy(Mesh m)
         {
-            var c = new Mesh { name = m.name + " Instance", vertices = m.vertices, triangles = m.triangles, normals = m.normals, uv = m.uv, colors = m.colors };
-            return c;
+            return new Mesh { name = m.name + " Instance", vertices = m.vertices, triangles = m.triangles, normals = m.normals, uv = m.uv, colors = m.colors };
         }
     }
 

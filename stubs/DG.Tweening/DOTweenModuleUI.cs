@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public static class ShortcutExtensionsUI
+    public static class DOTweenModuleUI
     {
         public static TweenerCore<Color, Color, ColorOptions> DOFade(this Graphic target, float endValue, float duration)
             => ShortcutExtensions.ToColor(target, () => target.color, x => target.color = x, new Color(0, 0, 0, endValue), duration, true);
